@@ -1,0 +1,22 @@
+using System;
+using System.Reflection;
+
+namespace ILRuntime.Runtime.Generated
+{
+    internal partial class System_Action_1_Int64_Binding
+    {
+        public static unsafe void Register(ILRuntime.Runtime.Enviorment.AppDomain app)
+        {
+            BindingFlags flag = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
+            MethodBase method;
+            Type[] args;
+            // Registers Invoke for an Action taking a long. If the Type array does not name Int64
+            // exactly, GetMethod returns null.
+            Type type = typeof(System.Action<System.Int64>);
+            args = new Type[] { typeof(System.Int64) };
+            method = type.GetMethod("Invoke", flag, null, args, null);
+            app.RegisterCLRMethodRedirection(method, Invoke_0);
+
+        }
+    }
+}
