@@ -708,7 +708,7 @@ public class MapJsonCreate : MonoBehaviour
 
     public void imageToList(Texture2D image)
     {
-        if (GridX != import.width || GridZ != import.height)
+        if (GridX != image.width || GridZ != image.height)
         {
             Debug.LogError("Image size does not match map size");
             return;
@@ -1161,4 +1161,14 @@ public class SafeZoneEntry
 	/// </summary>
 	public int PositionY { get; set; }
 	public int Direction { get; set; }
+}
+
+/// <summary>单条 NPC 或怪物生成点数据。</summary>
+public class SpawnEntry
+{
+	public int PositionX { get; set; }
+	/// <summary>
+	/// Holds the grid z row, not world Y.
+	/// </summary>
+	public int PositionY { get; set; }
 }
