@@ -264,13 +264,13 @@ namespace ETModel
 
 		public async ETVoid PlaySG(string abName, string audioName)
 		{
-			// audioName is used only in the error log. The clip comes from the component on the
-			// loaded object.
+			// audioName is used only in the error log. The clip is the asset the bundle holds under
+			// abName's file name.
 			try
 			{
-				ResourcesComponent.Instance.GetAsset(abName, (obj) =>
+				ResourcesComponent.Instance.GetAsset(abName, (UnityEngine.Object obj) =>
 				{
-					AudioClip res = obj.GetComponent<AudioClip>();
+					AudioClip res = obj as AudioClip;
 					if (res != null)
 					{
 						sgAudioSource.pitch = 1;
@@ -289,9 +289,9 @@ namespace ETModel
 		{
 			try
 			{
-				ResourcesComponent.Instance.GetAsset(abName, (obj) =>
+				ResourcesComponent.Instance.GetAsset(abName, (UnityEngine.Object obj) =>
 				{
-					AudioClip clipaudio = obj.GetComponent<AudioClip>();
+					AudioClip clipaudio = obj as AudioClip;
 					if (clipaudio != null)
 					{
 						bgAudioSource.clip = clipaudio;

@@ -1,120 +1,162 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace ETModel
 {
     /// <summary>
-    /// Keeps creatures in a dictionary of grid cells keyed "x_z". Each cell is 10 world units
-    /// square, and height is ignored.
+    /// Owns all live creatures: bios in update order and BioPools grouped by asset name. Each fixed
+    /// step steers and moves them, then drops those outside the exist circle.
     /// </summary>
-    public class BiosAi
+    public class BiosAi : Component, IAwake, IFixedUpdate
     {
-        public Dictionary<string, List<bio>> BioPools = new Dictionary<string, List<bio>>();
-        public List<bio> bios = new List<bio>();
-        /// <summary>
-        /// Scratch cell coordinate shared by the methods below. V3_to_pos overwrites it on every
-        /// call before it is read.
-        /// </summary>
-        Vector3 pos;
-        public static BiosAi Instance { get; set; }
+        public int minBioNum = 5;
+        public int maxBioNum = 30;
+        public static BiosAi Instance { get; private set; }
 
-        /// <summary>
-        /// 将单例的成员遍历
-        /// </summary>
-        /// <param name="bioCircle">中心点</param>
-        /// <param name="index">九宫格半径</param>
-        public void SetBioExistCircle(Vector3 bioCircle, int index)
+        public float randomtime;
+        public float actionRang = 20;
+        public float top = 4f;
+        public float buttom = 1f;
+        public float attract = 2f;
+        public int nowBioNum;
+        public List<bio> bios = new List<bio>();
+        public Dictionary<string, List<bio>> BioPools = new Dictionary<string, List<bio>>();
+        public Vector3 bioExistCircle;
+        public int maxBioExistRange = 30;
+        public void Awake()
         {
-            V3_to_pos(bioCircle);
-            // The corner sits 50 cells back from the centre cell and is clamped at 0, so the keys
-            // looked up here are never negative.
-            int tl_x = (pos.x - 50 <= 0 ? 0 : (int)(pos.x - 50));
-            int tl_z = (pos.z - 50 <= 0 ? 0 : (int)(pos.z - 50));
-            // Each query replaces the previous result instead of adding to it.
-            bios.Clear();
-            // Per axis the loop runs (int)(index × 1.414 / 100) times. Index 300 gives 4, so i
-            // runs 3 down to 0 and 16 cells are read. With index below 71 it runs zero times and
-            // bios stays empty.
-            for (int i = (int)((float)(1 / Mathf.Cos(Mathf.Deg2Rad * 45.0f) * index) / 100.0f) - 1; i >= 0; i--)
+            Instance = this;
+        }
+        /// <summary>
+        /// 设置生物存在范围
+        /// </summary>
+        /// <param name="point"></param>
+        /// <param name="range"></param>
+        public void SetBioExistCircle(Vector3 point, int range)
+        {
+            bioExistCircle = point;
+            maxBioExistRange = range;
+        }
+        /// <summary>
+        /// 添加生物对象
+        /// </summary>
+        /// <param name="abName"></param>
+        /// <param name="position"></param>
+        /// <param name="direction"></param>
+        /// <param name="speed"></param>
+        /// <param name="Lifetime"></param>
+        /// <param name="CallBack"></param>
+        /// <returns></returns>
+        public bio AddBio(string abName, Vector3 position, Vector3 direction, float speed = 1, float Lifetime = 15, System.Action CallBack = null)
+        {
+            // Returns null when loading fails, so callers must check the result.
+            GameObject go = ResourcesComponent.Instance.LoadGameObject(abName, true, ResourcesType.None);
+            if (go == null)
             {
-                for (int j = (int)((float)(1 / Mathf.Cos(Mathf.Deg2Rad * 45.0f) * index) / 100.0f) - 1; j >= 0; j--)
+                //加载游戏对象失败
+                return null;
+            }
+
+            bio bio = new bio(go, abName, position, direction, speed, Lifetime, CallBack);
+            // Every creature sits in both bios and its name's list. RemoveBio keeps the two in
+            // step.
+            if (BioPools.ContainsKey(abName))
+            {
+                BioPools[abName].Add(bio);
+                bios.Add(bio);
+            }
+            else
+            {
+                BioPools.Add(abName, new List<bio>());
+                BioPools[abName].Add(bio);
+                bios.Add(bio);
+            }
+            return bio;
+        }
+        /// <summary>
+        /// 根据资源名获取生物数量
+        /// </summary>
+        /// <param name="Abname"></param>
+        /// <returns></returns>
+        public int BiosCount(string Abname)
+        {
+            List<bio> items;
+            if (BioPools.TryGetValue(Abname, out items))
+            {
+                return items.Count;
+            }
+            return 0;
+        }
+        /// <summary>
+        /// 生物回收
+        /// </summary>
+        /// <param name="bioitem"></param>
+        public void RemoveBio(bio bioitem)
+        {
+            BioPools[bioitem.abname].Remove(bioitem);
+            bios.Remove(bioitem);
+            ResourcesComponent.Instance.RecycleGameObject(bioitem.bioGo, 10000);
+        }
+        /// <summary>
+        /// 根据加载的资源名移除生物
+        /// </summary>
+        /// <param name="abname"></param>
+        public void RemoveBios(string abname)
+        {
+            if (BioPools.ContainsKey(abname))
+            {
+                while (BioPools[abname].Count > 0)
                 {
-                    // Example: centre (1234, 0, 800) with index 300 gives cell (123, 80) and
-                    // corner (73, 30), so the keys run from "373_330" to "376_333".
-                    string key = $"{tl_x + index + i}_{tl_z + index + j}";
-                    if (BioPools.ContainsKey(key))
-                    {
-                        bios.AddRange(BioPools[key]);
-                    }
+                    // Die removes the creature from this list, so the loop ends when the list is
+                    // empty. Taking the last item avoids shifting the others.
+                    BioPools[abname][BioPools[abname].Count - 1].Die();
+                }
+            }
+        }
+        /// <summary>
+        /// 移除所有生物
+        /// </summary>
+        public void ClearAll()
+        {
+            while (bios.Count > 0)
+            {
+                bios[bios.Count - 1].Die();
+            }
+        }
+        public void FixedUpdate()
+        {
+            BiosMove();
+        }
+
+        private void BiosMove()
+        {
+            // Steering and moving share one pass, so later creatures see earlier ones already
+            // moved this step.
+            for (int i = 0; i < bios.Count; i++)
+            {
+                bios[i].AggregateBehavior(bios);
+                bios[i].move();
+            }
+            for (int i = 0; i < bios.Count; i++)
+            {
+                // The distance is measured in 3D from bioExistCircle, so height counts toward the
+                // range.
+                if (Vector3.Distance(bios[i].bioGo.transform.position, bioExistCircle) > maxBioExistRange)
+                {
+                    RemoveBio(bios[i]);
                 }
             }
         }
 
-        /// <summary>
-        /// 清空字典
-        /// </summary>
-        public void ClearAll()
+        public override void Dispose()
         {
-            // Only the cell lists are dropped. The cloned GameObjects and the bios list are left
-            // as they are.
-            BioPools.Clear();
-        }
-
-        /// <summary>
-        /// 添加鱼
-        /// </summary>
-        /// <param name="bio">鱼的名字</param>
-        /// <param name="bioPos">鱼的坐标</param>
-        /// <param name="bioEulerAngle">鱼的方向</param>
-        /// <param name="bioLife">鱼的生命</param>
-        /// <param name="bioSpeed">鱼的速度</param>
-        /// <param name="bioAction">鱼的动作</param>
-        public void AddBio(string bio, Vector3 bioPos, Vector3 bioEulerAngle, float bioLife, float bioSpeed, Action bioAction)
-        {
-            V3_to_pos(bioPos);
-            // pos.x holds a whole number, so it prints without a fraction and matches the int keys
-            // built in SetBioExistCircle.
-            string pos_key = $"{pos.x}_{pos.z}";
-            if (!BioPools.ContainsKey(pos_key))
+            // Guards against a second Dispose.
+            if (this.IsDisposed)
             {
-                List<bio> bioList = new List<bio>();
-                // bioGo must come before position and direction in this initializer, because their
-                // setters write to bioGo.transform and initializers run in written order.
-                bioList.Add(new bio() { bioName = bio, bioGo = UnityEngine.Object.Instantiate(GameObject.Find("DisplayCube")), position = bioPos, life = bioLife, speed = bioSpeed, direction = bioEulerAngle });
-                BioPools.Add(pos_key, bioList);
+                return;
             }
-            else
-            {
-                BioPools[pos_key].Add(new bio() { bioName = bio, bioGo = UnityEngine.Object.Instantiate(GameObject.Find("DisplayCube")), position = bioPos, life = bioLife, speed = bioSpeed, direction = bioEulerAngle });
-            }
-        }
-
-        /// <summary>
-        /// 查询地图上的鱼的数量
-        /// </summary>
-        public int BiosCount(string qbio)
-        {
-            int count = 0;
-            foreach (var bioQ in BioPools)
-            {
-                // Compares names by ordinal string equality. Bios hidden by Die stay in their
-                // cells and are still counted.
-                count += bioQ.Value.Count(_bio => _bio.bioName == qbio);
-            }
-            return count;
-        }
-        /// <summary>
-        /// 坐标转化方法，使坐标精度控制在10
-        /// </summary>
-        private void V3_to_pos(Vector3 arg_pos)
-        {
-            // The cast truncates toward zero: 57.9 gives 5 and -9.9 gives 0, so cell 0 spans -9.99
-            // to 9.99 and is twice as wide as the others.
-            pos.x = (int)(arg_pos.x / 10);
-            pos.y = (int)(arg_pos.y / 10);
-            pos.z = (int)(arg_pos.z / 10);
+            ClearAll();
+            base.Dispose();
         }
     }
 }

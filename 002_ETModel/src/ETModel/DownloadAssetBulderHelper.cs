@@ -67,7 +67,7 @@ namespace ETModel
                             Debug.LogWarning("[BOOT_STALL] gen mismatch after version stage gen=" + gen);
                             return false;
                         }
-                        if (vf != BootRequestFailureKind.None)
+                        if (vf != BootRequestFailureKind.Success)
                         {
                             Init.instance.OnBootFailed(vf, 0);
                             return false;
@@ -86,7 +86,7 @@ namespace ETModel
                                 Debug.LogWarning("[BOOT_STALL] gen mismatch after download gen=" + gen);
                                 return false;
                             }
-                            if (dl != BootRequestFailureKind.None)
+                            if (dl != BootRequestFailureKind.Success)
                             {
                                 Init.instance.OnBootFailed(dl, 0);
                                 return false;
@@ -238,7 +238,7 @@ namespace ETModel
                 using (var request = ObjectFactory.Create<UnityWebRequestAsync>(true))
                 {
                     
-                    await request.DownloadAsync(url);
+                    await request.DownloadPosAsync(url, form);
                     return request.Request.downloadHandler.text;
                 }
             }

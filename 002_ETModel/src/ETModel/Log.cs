@@ -14,6 +14,19 @@ namespace ETModel
 			UnityEngine.Debug.LogError(message);
 		}
 
+		/// <summary>
+		/// For exceptions and other objects; the log shows their ToString.
+		/// </summary>
+		public static void Error(object message)
+		{
+			UnityEngine.Debug.LogError(message);
+		}
+
+		public static void Info(string message)
+		{
+			UnityEngine.Debug.Log(message);
+		}
+
 		public static void Warning(string message)
 		{
 			UnityEngine.Debug.LogWarning(message);
@@ -25,6 +38,11 @@ namespace ETModel
         {
             // Unity's console reads the rich-text tags and shows the message in red.
             UnityEngine.Debug.Log("<color=red>" + message + "</color>");
+        }
+
+        public static void DebugWhtie(string message)
+        {
+            UnityEngine.Debug.Log("<color=white>" + message + "</color>");
         }
 
         #endregion

@@ -28,5 +28,20 @@ namespace ETModel
 				this.dict[opcode] = handler;
 			}
 		}
+
+        /// <summary>
+        /// Calls the handler registered for the message's opcode. An opcode with no handler is logged.
+        /// </summary>
+        public void Handle(Session session, MessageInfo messageInfo)
+		{
+			IMHandler handler;
+			if (!this.dict.TryGetValue(messageInfo.Opcode, out handler))
+			{
+				Log.Error($"no handler for opcode: {messageInfo.Opcode}  message : {messageInfo.Message}");
+				return;
+			}
+
+			handler.Handle(session, messageInfo.Message);
+		}
     }
 }

@@ -10,6 +10,6 @@ namespace ETModel
     {
         public MonoReferenceType type;
         public string key;
-        public Object obj;
+        public UnityEngine.Object obj;
     }
 }

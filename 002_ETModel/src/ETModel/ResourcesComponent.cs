@@ -486,7 +486,7 @@ namespace ETModel
                 pooled.StopAndClearVfx();
             }
 
-            pooled.ApplyLowSpecDecor(SkillVfxLowSpecDecor.Lod.None);
+            pooled.ApplyLowSpecDecor(SkillVfxLowSpecDecor.Lod.Off);
             pooled.ForceNearDecor = false;
             pooled.Generation++;
 
@@ -552,7 +552,7 @@ namespace ETModel
             {
                 ownedPooled.DisposeOwnedRuntimeMaterials();
             }
-            Object.Destroy(obj);
+            UnityEngine.Object.Destroy(obj);
             pool.Realese(id);
         }
 

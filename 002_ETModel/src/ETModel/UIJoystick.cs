@@ -93,7 +93,7 @@ namespace ETModel
             if (lostPosition!=PointPosition)
             {
                 lostPosition = PointPosition;
-                Game.EventManager.BroadCastEvent("UI_JOYSTICK_VALUE", new Vector2(PointPosition.x, PointPosition.y));
+                Game.EventManager.BroadcastEvent("UI_JOYSTICK_VALUE", new Vector2(PointPosition.x, PointPosition.y));
             }
         }
         public void Update()

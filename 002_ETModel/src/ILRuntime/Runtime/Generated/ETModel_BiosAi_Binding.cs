@@ -115,6 +115,45 @@ namespace ILRuntime.Runtime.Generated
             return ret;
         }
 
+        static StackObject* AddBio_3(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            AppDomain domain = __intp.AppDomain;
+            // Seven slots come in: the instance, then abName, position, direction, speed, Lifetime
+            // and CallBack. The new bio overwrites the instance slot.
+            StackObject* ret = ILIntepreter.Minus(__esp, 7);
+
+            StackObject* ptr = ILIntepreter.Minus(__esp, 1);
+            Action callBack = (Action)typeof(Action).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            ptr = ILIntepreter.Minus(__esp, 2);
+            // A float lives inline in the bits of its slot's Value.
+            float lifetime = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 3);
+            float speed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 4);
+            Vector3 direction = (Vector3)typeof(Vector3).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            ptr = ILIntepreter.Minus(__esp, 5);
+            Vector3 position = (Vector3)typeof(Vector3).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            ptr = ILIntepreter.Minus(__esp, 6);
+            string abName = (string)typeof(string).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            ptr = ILIntepreter.Minus(__esp, 7);
+            ETModel.BiosAi instance = (ETModel.BiosAi)typeof(ETModel.BiosAi).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            // Null when the prefab fails to load.
+            ETModel.bio result = instance.AddBio(abName, position, direction, speed, lifetime, callBack);
+            return ILIntepreter.PushObject(ret, __mStack, result, false);
+        }
+
         static StackObject* BiosCount_4(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
         {
             AppDomain domain = __intp.AppDomain;

@@ -92,6 +92,33 @@ namespace ILRuntime.Runtime.Generated
             app.RegisterCLRFieldBinding(field, CopyToStack_speed_2, AssignFromStack_speed_2);
         }
 
+        static StackObject* setRollInfo_0(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            AppDomain domain = __intp.AppDomain;
+            // Five slots: the instance, then the four floats, each held inline in the bits of its
+            // slot's Value. The void return pops all five.
+            StackObject* ret = ILIntepreter.Minus(__esp, 5);
+
+            StackObject* ptr = ILIntepreter.Minus(__esp, 1);
+            float rollSpeed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 2);
+            float rollLoop = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 3);
+            float rollInterval = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 4);
+            float rollRate = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 5);
+            ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            instance.setRollInfo(rollRate, rollInterval, rollLoop, rollSpeed);
+            return ret;
+        }
+
         static StackObject* setRoll_1(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
         {
             AppDomain domain = __intp.AppDomain;
@@ -125,6 +152,36 @@ namespace ILRuntime.Runtime.Generated
             __intp.Free(ptr);
 
             instance.Lock_Y(lockY);
+            return ret;
+        }
+
+        static StackObject* setFollowPlayer_3(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            AppDomain domain = __intp.AppDomain;
+            // Six slots: the instance, the player transform, then four floats.
+            StackObject* ret = ILIntepreter.Minus(__esp, 6);
+
+            StackObject* ptr = ILIntepreter.Minus(__esp, 1);
+            float fixZ = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 2);
+            float fixY = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 3);
+            float fixX = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 4);
+            float speed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 5);
+            Transform player = (Transform)typeof(Transform).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            ptr = ILIntepreter.Minus(__esp, 6);
+            ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            instance.setFollowPlayer(player, speed, fixX, fixY, fixZ);
             return ret;
         }
 
@@ -191,6 +248,25 @@ namespace ILRuntime.Runtime.Generated
             return ILIntepreter.PushObject(ret, __mStack, followPosition, false);
         }
 
+        static StackObject* setVerticalInfo_8(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            AppDomain domain = __intp.AppDomain;
+            StackObject* ret = ILIntepreter.Minus(__esp, 3);
+
+            StackObject* ptr = ILIntepreter.Minus(__esp, 1);
+            float verticalSpeed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 2);
+            float verticalLoop = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 3);
+            ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            instance.setVerticalInfo(verticalLoop, verticalSpeed);
+            return ret;
+        }
+
         static StackObject* setVertical_9(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
         {
             AppDomain domain = __intp.AppDomain;
@@ -204,6 +280,41 @@ namespace ILRuntime.Runtime.Generated
             __intp.Free(ptr);
 
             instance.setVertical(v);
+            return ret;
+        }
+
+        static StackObject* setFishBehaviorInfo_10(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            AppDomain domain = __intp.AppDomain;
+            // Eight slots: the instance, then the seven floats in parameter order.
+            StackObject* ret = ILIntepreter.Minus(__esp, 8);
+
+            StackObject* ptr = ILIntepreter.Minus(__esp, 1);
+            float bunchRang = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 2);
+            float bunchSpeed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 3);
+            float respectivelyRange = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 4);
+            float respectivelySpeed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 5);
+            float followRange = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 6);
+            float followSpeed = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 7);
+            float veiwAngle = *(float*)&ptr->Value;
+
+            ptr = ILIntepreter.Minus(__esp, 8);
+            ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
+            __intp.Free(ptr);
+
+            instance.setFishBehaviorInfo(veiwAngle, followSpeed, followRange, respectivelySpeed, respectivelyRange, bunchSpeed, bunchRang);
             return ret;
         }
 
@@ -258,6 +369,15 @@ namespace ILRuntime.Runtime.Generated
             return ((ETModel.bio)o).life;
         }
 
+        static StackObject* CopyToStack_life_1(ref object o, ILIntepreter __intp, StackObject* __ret, IList<object> __mStack)
+        {
+            float value = ((ETModel.bio)o).life;
+            // A float is stored inline in the slot, with no object allocation.
+            __ret->ObjectType = ObjectTypes.Float;
+            *(float*)&__ret->Value = value;
+            return __ret + 1;
+        }
+
         /// <summary>
         /// The value must be a boxed float. Unboxing a boxed int or double throws
         /// InvalidCastException.
@@ -267,9 +387,24 @@ namespace ILRuntime.Runtime.Generated
             ((ETModel.bio)o).life = (float)v;
         }
 
+        static StackObject* AssignFromStack_life_1(ref object o, ILIntepreter __intp, StackObject* ptr_of_this_method, IList<object> __mStack)
+        {
+            float value = *(float*)&ptr_of_this_method->Value;
+            ((ETModel.bio)o).life = value;
+            return ptr_of_this_method;
+        }
+
         static object get_speed_2(ref object o)
         {
             return ((ETModel.bio)o).speed;
+        }
+
+        static StackObject* CopyToStack_speed_2(ref object o, ILIntepreter __intp, StackObject* __ret, IList<object> __mStack)
+        {
+            float value = ((ETModel.bio)o).speed;
+            __ret->ObjectType = ObjectTypes.Float;
+            *(float*)&__ret->Value = value;
+            return __ret + 1;
         }
 
         /// <summary>
@@ -278,6 +413,13 @@ namespace ILRuntime.Runtime.Generated
         static void set_speed_2(ref object o, object v)
         {
             ((ETModel.bio)o).speed = (float)v;
+        }
+
+        static StackObject* AssignFromStack_speed_2(ref object o, ILIntepreter __intp, StackObject* ptr_of_this_method, IList<object> __mStack)
+        {
+            float value = *(float*)&ptr_of_this_method->Value;
+            ((ETModel.bio)o).speed = value;
+            return ptr_of_this_method;
         }
     }
 }

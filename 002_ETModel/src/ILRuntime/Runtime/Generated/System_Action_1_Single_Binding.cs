@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+
+using ILRuntime.CLR.Method;
+using ILRuntime.CLR.Utils;
+using ILRuntime.Runtime.Intepreter;
+using ILRuntime.Runtime.Stack;
 
 namespace ILRuntime.Runtime.Generated
 {
@@ -17,6 +23,24 @@ namespace ILRuntime.Runtime.Generated
             method = type.GetMethod("Invoke", flag, null, args, null);
             app.RegisterCLRMethodRedirection(method, Invoke_0);
 
+        }
+
+
+        static unsafe StackObject* Invoke_0(ILIntepreter __intp, StackObject* __esp, IList<object> __mStack, CLRMethod __method, bool isNewObj)
+        {
+            ILRuntime.Runtime.Enviorment.AppDomain __domain = __intp.AppDomain;
+            // Two slots are consumed: the float at esp-1 and the delegate at esp-2.
+            StackObject* __ret = ILIntepreter.Minus(__esp, 2);
+
+            StackObject* ptr_of_this_method = ILIntepreter.Minus(__esp, 1);
+            // A float is held inline in the bits of the slot's Value field.
+            System.Single @arg = *(float*)&ptr_of_this_method->Value;
+            System.Action<System.Single> instance_of_this_method = (System.Action<System.Single>)typeof(System.Action<System.Single>).CheckCLRTypes(StackObject.ToObject(ILIntepreter.Minus(__esp, 2), (ILRuntime.Runtime.Enviorment.AppDomain)__domain, __mStack));
+            __intp.Free(ILIntepreter.Minus(__esp, 2));
+
+            instance_of_this_method.Invoke(@arg);
+
+            return __ret;
         }
     }
 }

@@ -1,0 +1,169 @@
+// Stand-in for ILRuntime: the AppDomain that loads the hot-fix assembly and keeps the binding tables.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using ILRuntime.CLR.Method;
+using ILRuntime.CLR.TypeSystem;
+using ILRuntime.Runtime.Intepreter;
+
+namespace ILRuntime.Runtime.Enviorment
+{
+    /// <summary>
+    /// The hot-fix assembly is a real .NET assembly here: LoadAssembly loads it and Invoke calls
+    /// its methods through reflection instead of interpreting IL. Redirections, field accessors
+    /// and cross-binding adaptors are kept in the tables below.
+    /// </summary>
+    public class AppDomain
+    {
+        readonly List<Assembly> scriptAssemblies = new List<Assembly>();
+        readonly Dictionary<MethodBase, CLRRedirectionDelegate> redirections = new Dictionary<MethodBase, CLRRedirectionDelegate>();
+        readonly Dictionary<FieldInfo, CLRFieldGetterDelegate> fieldGetters = new Dictionary<FieldInfo, CLRFieldGetterDelegate>();
+        readonly Dictionary<FieldInfo, CLRFieldSetterDelegate> fieldSetters = new Dictionary<FieldInfo, CLRFieldSetterDelegate>();
+        readonly Dictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>> fieldBindings = new Dictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>>();
+        readonly Dictionary<Type, CrossBindingAdaptor> crossBindingAdaptors = new Dictionary<Type, CrossBindingAdaptor>();
+
+        /// <summary>Script types by full name.</summary>
+        public Dictionary<string, IType> LoadedTypes { get; } = new Dictionary<string, IType>();
+
+        public IReadOnlyDictionary<MethodBase, CLRRedirectionDelegate> Redirections => redirections;
+
+        public IReadOnlyDictionary<FieldInfo, CLRFieldGetterDelegate> FieldGetters => fieldGetters;
+
+        public IReadOnlyDictionary<FieldInfo, CLRFieldSetterDelegate> FieldSetters => fieldSetters;
+
+        /// <summary>Per field: the copy-to-stack delegate (Key) and the assign-from-stack one (Value).</summary>
+        public IReadOnlyDictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>> FieldBindings => fieldBindings;
+
+        /// <summary>Adaptors by the host type they let script classes stand as.</summary>
+        public IReadOnlyDictionary<Type, CrossBindingAdaptor> CrossBindingAdaptors => crossBindingAdaptors;
+
+        public void LoadAssembly(Stream stream)
+        {
+            LoadAssembly(stream, null);
+        }
+
+        /// <summary>
+        /// Loads the script assembly (and its symbols, when given) from the streams and lists its
+        /// types in LoadedTypes.
+        /// </summary>
+        public void LoadAssembly(Stream stream, Stream symbol)
+        {
+            Assembly assembly = symbol == null ? Assembly.Load(ReadAll(stream)) : Assembly.Load(ReadAll(stream), ReadAll(symbol));
+            scriptAssemblies.Add(assembly);
+            foreach (Type type in assembly.GetTypes())
+            {
+                LoadedTypes[type.FullName] = new ILType(type, this);
+            }
+        }
+
+        public IType GetType(string fullname)
+        {
+            IType type;
+            LoadedTypes.TryGetValue(fullname, out type);
+            return type;
+        }
+
+        /// <summary>Creates an object of a script type with the constructor that takes args.</summary>
+        public ILTypeInstance Instantiate(string type, object[] args = null)
+        {
+            ILType ilType = (ILType)GetType(type);
+            object instance = Activator.CreateInstance(ilType.ReflectionType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Unwrap(args), null);
+            return new ILTypeInstance(ilType, instance);
+        }
+
+        /// <summary>
+        /// Calls the method of a script type that has this name and as many parameters as p
+        /// holds; instance is null for a static method.
+        /// </summary>
+        public object Invoke(string type, string method, object instance, params object[] p)
+        {
+            IType t = GetType(type);
+            if (t == null)
+            {
+                throw new TypeLoadException("script type not loaded: " + type);
+            }
+            IMethod m = t.GetMethod(method, p == null ? 0 : p.Length);
+            if (m == null)
+            {
+                throw new MissingMethodException(type, method);
+            }
+            return Invoke(m, instance, p);
+        }
+
+        /// <summary>Calls m on instance (a script object, or null for a static method).</summary>
+        public object Invoke(IMethod m, object instance, params object[] p)
+        {
+            MethodBase method = m is ILMethod ? ((ILMethod)m).Method : ((CLRMethod)m).Method;
+            try
+            {
+                return method.Invoke(Unwrap(instance), Unwrap(p));
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        public void RegisterCLRMethodRedirection(MethodBase mi, CLRRedirectionDelegate func)
+        {
+            redirections[mi] = func;
+        }
+
+        public void RegisterCLRFieldGetter(FieldInfo f, CLRFieldGetterDelegate getter)
+        {
+            fieldGetters[f] = getter;
+        }
+
+        public void RegisterCLRFieldSetter(FieldInfo f, CLRFieldSetterDelegate setter)
+        {
+            fieldSetters[f] = setter;
+        }
+
+        public void RegisterCLRFieldBinding(FieldInfo f, CLRFieldBindingDelegate copyToStack, CLRFieldBindingDelegate assignFromStack)
+        {
+            fieldBindings[f] = new KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>(copyToStack, assignFromStack);
+        }
+
+        public void RegisterCrossBindingAdaptor(CrossBindingAdaptor adaptor)
+        {
+            crossBindingAdaptors[adaptor.BaseCLRType] = adaptor;
+        }
+
+        internal bool IsScriptType(Type type)
+        {
+            return scriptAssemblies.Contains(type.Assembly);
+        }
+
+        static object Unwrap(object o)
+        {
+            ILTypeInstance instance = o as ILTypeInstance;
+            return instance != null ? instance.Instance : o;
+        }
+
+        static object[] Unwrap(object[] p)
+        {
+            if (p == null)
+            {
+                return null;
+            }
+            object[] result = new object[p.Length];
+            for (int i = 0; i < p.Length; i++)
+            {
+                result[i] = Unwrap(p[i]);
+            }
+            return result;
+        }
+
+        static byte[] ReadAll(Stream stream)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+    }
+}

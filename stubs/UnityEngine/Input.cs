@@ -1,0 +1,50 @@
+// Stand-in for Unity's Input: the mouse position, buttons pressed this frame and axis values, set by the host
+// or a test (no devices are read).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>Input state as the scripts read it; the host sets it (stand-in members say so).</summary>
+    public static class Input
+    {
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static readonly HashSet<int> buttonsDown = new HashSet<int>();
+        private static int buttonsDownFrame = -1;
+
+        static Input()
+        {
+            EngineHost.Resetting += () =>
+            {
+                axes.Clear();
+                buttonsDown.Clear();
+                mousePosition = Vector3.zero;
+            };
+        }
+
+        public static Vector3 mousePosition { get; set; }
+
+        /// <summary>The axis value last set with <see cref="SetAxis"/> (0 when never set).</summary>
+        public static float GetAxis(string axisName)
+        {
+            float v;
+            return axes.TryGetValue(axisName, out v) ? v : 0f;
+        }
+
+        /// <summary>True during the frame that <see cref="PressMouseButton"/> pressed the button for.</summary>
+        public static bool GetMouseButtonDown(int button) => buttonsDownFrame == Time.frameCount && buttonsDown.Contains(button);
+
+        /// <summary>Sets an axis value, e.g. "Horizontal" in -1..1 (stand-in host API).</summary>
+        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+
+        /// <summary>Presses a mouse button for the next frame the host steps (stand-in host API).</summary>
+        public static void PressMouseButton(int button)
+        {
+            if (buttonsDownFrame != Time.frameCount + 1)
+            {
+                buttonsDown.Clear();
+                buttonsDownFrame = Time.frameCount + 1;
+            }
+            buttonsDown.Add(button);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Unity's Ray: an origin and a normalized direction.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>A ray (stand-in for UnityEngine.Ray).</summary>
+    [Serializable]
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+
+        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
+        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+
+        public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
+    }
+}
