@@ -67,7 +67,7 @@ namespace Tests
 		/// <summary>Steps frames for the given seconds, forwarding FixedUpdate to Game.System as Init does.</summary>
 		private static void Frames(float seconds, float dt = 0.02f)
 		{
-			for (int i = 0; i < Mathf.RoundToInt(seconds / dt); i++)
+			for (int i = 0; i < (int)Math.Round(seconds / dt); i++)
 			{
 				EngineHost.Step(dt);
 				Game.System.FixedUpdate();
