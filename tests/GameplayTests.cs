@@ -225,8 +225,6 @@ namespace Tests
 			Bundle("music", "Music.wav");
 			AudioComponent audio = Audio();
 			AudioSource sg = audio.SingleAudioSource, bg = audio.BackgroundAudioSource;
-			sg.PlayLog.Clear();
-			bg.PlayLog.Clear();
 
 			audio.PlaySkill("Fire", 0.7f);
 			audio.PlaySG("Theme", 1f);
@@ -301,7 +299,6 @@ namespace Tests
 			AudioComponent audio = Audio();
 			audio.LoadRoleActionAudioRefernce("RoleAction", "RoleAction").Coroutine();
 			audio.isSound = true;
-			audio.SingleAudioSource.PlayLog.Clear();
 			ZouLuSoundEvent walk = Go("Role").AddComponent<ZouLuSoundEvent>();
 			walk.ZouLuSound();
 			Assert.Empty(audio.SingleAudioSource.PlayLog);

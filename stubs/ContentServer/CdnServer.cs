@@ -43,11 +43,11 @@ namespace ContentServer
         public CdnServer Start()
         {
             this.listener.Start();
-            this.AcceptLoop();
+            Task.Run(this.AcceptLoop);
             return this;
         }
 
-        private async void AcceptLoop()
+        private async Task AcceptLoop()
         {
             while (true)
             {
