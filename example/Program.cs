@@ -34,9 +34,6 @@ File.WriteAllText(Path.Combine(dir, "Version.txt"), JsonHelper.ToJson(version));
 GlobalProto proto = JsonHelper.FromJson<GlobalProto>(ConfigHelper.GetGlobal());
 using (new ContentServer.CdnServer(cdn, new Uri(proto.AssetBundleServerUrl).Port).Start())
 {
-    // Unity runs awaits begun on the main thread back on it; Init's own context, drained by
-    // Init.Update, plays that part here.
-    SynchronizationContext.SetSynchronizationContext(OneThreadSynchronizationContext.Instance);
     new GameObject("Init").AddComponent<Init>();
     DateTime deadline = DateTime.Now.AddSeconds(30);
     while (Init.instance == null || Init.instance.BootStage != BootStage.Ready && Init.instance.BootStage != BootStage.Failed && DateTime.Now < deadline)

@@ -43,7 +43,6 @@ namespace Tests
         private readonly string root = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
         private readonly StringWriter log = new StringWriter();
         private readonly TextWriter console = Console.Out;
-        private readonly SynchronizationContext context = SynchronizationContext.Current;
         private readonly int port;
         private CdnServer server;
         private Text tip;
@@ -61,16 +60,12 @@ namespace Tests
             File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "GlobalProto.txt"),
                 "{\"AssetBundleServerUrl\":\"http://127.0.0.1:" + this.port + "/\",\"Address\":\"127.0.0.1:1\"}");
             Console.SetOut(TextWriter.Synchronized(this.log));
-            // Unity runs awaits begun on the main thread back on it; Init's own context, drained by
-            // Init.Update, plays that part for the test thread.
-            SynchronizationContext.SetSynchronizationContext(OneThreadSynchronizationContext.Instance);
             Game.Hotfix.Update = null;
         }
 
         public void Dispose()
         {
             Console.SetOut(this.console);
-            SynchronizationContext.SetSynchronizationContext(this.context);
             this.server?.Dispose();
             EngineHost.Reset();
             try { Directory.Delete(this.root, true); } catch (Exception) { }

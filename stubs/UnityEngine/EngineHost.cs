@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -18,6 +19,8 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<Object> pendingDestroys = new List<Object>();
         private static string dataRoot;
+        private static MainThreadContext mainThreadContext = new MainThreadContext();
+        private static SynchronizationContext gameContext = mainThreadContext;
 
         /// <summary>Raised each frame after Update and coroutines, before LateUpdate (DOTween's stand-in ticks here).</summary>
         public static event Action FrameUpdated;
@@ -71,6 +74,23 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
+            // Game code sees the main thread's context during a frame; whatever it installs there stays for the next frame,
+            // and the host's own context comes back when the frame ends.
+            SynchronizationContext hostContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(gameContext);
+            try
+            {
+                RunFrame(deltaTime);
+            }
+            finally
+            {
+                gameContext = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(hostContext);
+            }
+        }
+
+        private static void RunFrame(float deltaTime)
+        {
             ProcessDestroys();
             Time.BeginFrame(deltaTime);
             RunStarts();
@@ -89,6 +109,7 @@ namespace UnityEngine
                 if (mb.Started && mb.IsRunnable) mb.CallMessage("Update");
             }
             RunCoroutines(Coroutine.WaitKind.NextFrame);
+            mainThreadContext.RunPending();
             FrameUpdated?.Invoke();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -151,6 +172,8 @@ namespace UnityEngine
             coroutines.Clear();
             pendingDestroys.Clear();
             Time.ResetTime();
+            mainThreadContext = new MainThreadContext();
+            gameContext = mainThreadContext;
             PlayerPrefs.Unload();
             Resetting?.Invoke();
         }
@@ -239,5 +262,40 @@ namespace UnityEngine
                 }
             }
         }
-    }
+    
+        /// <summary>
+        /// The main thread's synchronization context, as Unity installs one: continuations posted to it from any thread run
+        /// during the next frame, after the coroutines.
+        /// </summary>
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            private readonly Queue<(SendOrPostCallback, object)> pending = new Queue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (pending) pending.Enqueue((d, state));
+            }
+
+            internal void RunPending()
+            {
+                while (true)
+                {
+                    (SendOrPostCallback, object) item;
+                    lock (pending)
+                    {
+                        if (pending.Count == 0) return;
+                        item = pending.Dequeue();
+                    }
+                    try
+                    {
+                        item.Item1(item.Item2);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
+        }
+}
 }
