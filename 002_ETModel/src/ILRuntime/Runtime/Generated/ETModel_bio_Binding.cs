@@ -51,7 +51,6 @@ namespace ILRuntime.Runtime.Generated
             app.RegisterCLRMethodRedirection(method, get_position_5);
 
             args = new Type[] { typeof(Vector3) };
-            // direction has only a setter, so there is no getter to bind.
             method = type.GetMethod("set_direction", flag, null, args, null);
             app.RegisterCLRMethodRedirection(method, set_direction_6);
 
@@ -80,7 +79,6 @@ namespace ILRuntime.Runtime.Generated
             app.RegisterCLRFieldSetter(field, set_bioGo_0);
             app.RegisterCLRFieldBinding(field, CopyToStack_bioGo_0, AssignFromStack_bioGo_0);
 
-            // life and speed both start at 1 until assigned.
             field = type.GetField("life", flag);
             app.RegisterCLRFieldGetter(field, get_life_1);
             app.RegisterCLRFieldSetter(field, set_life_1);
