@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems types the scripts use: event data, the pointer handler
 // interfaces, EventTrigger and the UIBehaviour base. Input is not routed here: callers invoke the handlers.
-using UnityEngine;
 
 namespace UnityEngine.EventSystems
 {
