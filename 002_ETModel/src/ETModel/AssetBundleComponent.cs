@@ -61,15 +61,9 @@ namespace ETModel
         public void LoadOneBundle(string bundleName)
         {
             string name = NormalizeBundleName(bundleName);
-            if (this.TryAddReference(name))
-            {
-                return;
-            }
-
-            string path = FindBundlePath(bundleName);
+            string path = this.FileToLoad(name, bundleName);
             if (path == null)
             {
-                Log.Error($"AssetBundleComponent: bundle file not found  bundle:{name}");
                 return;
             }
 
@@ -96,15 +90,9 @@ namespace ETModel
         private async ETTask LoadOneBundleAsync(string bundleName)
         {
             string name = NormalizeBundleName(bundleName);
-            if (this.TryAddReference(name))
-            {
-                return;
-            }
-
-            string path = FindBundlePath(bundleName);
+            string path = this.FileToLoad(name, bundleName);
             if (path == null)
             {
-                Log.Error($"AssetBundleComponent: bundle file not found  bundle:{name}");
                 return;
             }
 
@@ -215,6 +203,26 @@ namespace ETModel
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The file to read for a bundle that is not loaded yet. Null when it is already loaded (it
+        /// then gains a reference) or has no file (logged).
+        /// </summary>
+        private string FileToLoad(string name, string bundleName)
+        {
+            if (this.TryAddReference(name))
+            {
+                return null;
+            }
+
+            string path = FindBundlePath(bundleName);
+            if (path == null)
+            {
+                Log.Error($"AssetBundleComponent: bundle file not found  bundle:{name}");
+            }
+
+            return path;
         }
 
         private bool TryAddReference(string name)
