@@ -234,6 +234,28 @@ namespace Tests
         }
 
         [Fact]
+        public void J2_RetryAfterABundleWithoutTheHotfixReadsTheNewBundle()
+        {
+            MemoryStream empty = new MemoryStream();
+            using (ZipArchive zip = new ZipArchive(empty, ZipArchiveMode.Create, true))
+            {
+                zip.CreateEntry("other.bytes");
+            }
+            this.Publish("1", empty.ToArray());
+            this.Serve();
+            ETModel.Init init = this.NewInit();
+            Assert.Equal(BootStage.Failed, Run(init));
+            Assert.Contains("Hotfix.dll not found in code.assetbundle", this.log.ToString());
+
+            this.Publish("1");
+            this.tip.transform.parent.GetComponent<Button>().onClick.Invoke();
+            StepUntil(() => init.BootStage == BootStage.Ready);
+
+            Assert.Equal(BootStage.Ready, init.BootStage);
+            Assert.Equal(2, this.Requests("code.assetbundle"));
+        }
+
+        [Fact]
         public void J2_ARunSupersededByARetryDropsItsResult()
         {
             this.Publish("1");

@@ -162,6 +162,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J11_SelfRecycleTimerOfAnEarlierUseDoesNotCutTheNextUseShort()
+		{
+			GameObject fish = Res.LoadGameObject("Fish.prefab");
+			fish.SetActive(false);
+			fish.AddComponent<ResourcesRecycle>().RecycleTime = 1000;
+			fish.SetActive(true);
+			Frames(0.2f);
+			Res.RecycleGameObject(fish);
+			Frames(0.1f);
+			Assert.Same(fish, Res.LoadGameObject("Fish.prefab"));
+
+			// Past the first use's timer (1.0 s); the second use's is due at 1.3 s.
+			Frames(0.7f);
+			Assert.True(fish.activeSelf);
+			Frames(0.5f);
+			Assert.False(fish.activeSelf);
+		}
+
+		[Fact]
 		public void J11_IdleInstances_KeptWithinAdaptiveTarget_DestroyedAboveItOnExpiry()
 		{
 			GameObject[] fish = { Res.LoadGameObject("Fish.prefab"), Res.LoadGameObject("Fish.prefab"), Res.LoadGameObject("Fish.prefab") };

@@ -147,6 +147,20 @@ namespace ETModel
         }
 
         /// <summary>
+        /// Drops the bundle whatever its references, so the next load reads its file again.
+        /// </summary>
+        public void UnloadBundle(string bundleName)
+        {
+            string name = NormalizeBundleName(bundleName);
+            ABInfo abInfo;
+            if (this.bundles.TryGetValue(name, out abInfo))
+            {
+                abInfo.Dispose();
+                this.bundles.Remove(name);
+            }
+        }
+
+        /// <summary>
         /// Null when the bundle is not loaded or holds no asset of that name.
         /// </summary>
         public UnityEngine.Object GetAsset(string bundleName, string assetName)

@@ -20,10 +20,10 @@ namespace ETModel
         private ILRuntime.Runtime.Enviorment.AppDomain appDomain;
 
         /// <summary>
-        /// Takes the hot-fix assembly (the "Hotfix.dll" TextAsset) out of code.assetbundle, loads it
-        /// into a new ILRuntime AppDomain with the adaptors and bindings registered, and calls its
-        /// start, ETHotfix.Init.Start. The hot-fix reports readiness through Init.OnHotfixReady; any
-        /// failure here goes to Init.OnHotfixFailed.
+        /// Takes the hot-fix assembly (the "Hotfix.dll" TextAsset) out of code.assetbundle, unloads the
+        /// bundle, loads the assembly into a new ILRuntime AppDomain with the adaptors and bindings
+        /// registered, and calls its start, ETHotfix.Init.Start. The hot-fix reports readiness
+        /// through Init.OnHotfixReady; any failure here goes to Init.OnHotfixFailed.
         /// </summary>
         public void LoadHotfixAssembly()
         {
@@ -31,6 +31,8 @@ namespace ETModel
             {
                 AssetBundleComponent.Instance.LoadOneBundle("code.assetbundle");
                 TextAsset dll = AssetBundleComponent.Instance.GetAsset("code.assetbundle", "Hotfix.dll") as TextAsset;
+                // Not kept, so a retry reads the code.assetbundle it has just downloaded.
+                AssetBundleComponent.Instance.UnloadBundle("code.assetbundle");
                 if (dll == null)
                 {
                     Init.instance.OnHotfixFailed("Hotfix.dll not found in code.assetbundle");

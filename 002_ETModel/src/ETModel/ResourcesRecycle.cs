@@ -8,12 +8,12 @@ namespace ETModel
 		public int RecycleTime = 1;
 
 		/// <summary>
-		/// Each enable schedules one recycle after RecycleTime. Exceptions from the recycle are
-		/// only logged.
+		/// Each enable schedules one recycle after RecycleTime, kept as the lease's RecycleTimerId so
+		/// an earlier recycle or reuse removes it. Exceptions from the recycle are only logged.
 		/// </summary>
 		private void OnEnable()
 		{
-			TimerComponent.Instance.RegisterTimeCallback(RecycleTime, OnRecycle);
+			PooledGoLease.GetOrAdd(gameObject).RecycleTimerId = TimerComponent.Instance.RegisterTimeCallback(RecycleTime, OnRecycle).Id;
 		}
 		  
 		private void OnRecycle()
