@@ -1,6 +1,6 @@
 // The start: does Unity's part of a boot and no more. It serves the content built from the example
 // hot-fix on the loopback port the shipped GlobalProto names, creates the boot scene's Init object,
-// and steps frames until the boot is Ready or Failed.
+// steps frames until the boot is Ready or Failed, then ten more, and sends the host's quit.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -43,3 +43,9 @@ using (new ContentServer.CdnServer(cdn, new Uri(proto.AssetBundleServerUrl).Port
     }
     Console.WriteLine("Boot stage: " + Init.instance.BootStage);
 }
+// A few more frames with the hot-fix hooked, so its quit line counts the frames Init forwarded.
+for (int i = 0; i < 10; i++)
+{
+    EngineHost.Step();
+}
+EngineHost.SendApplicationQuit();

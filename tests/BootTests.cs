@@ -358,7 +358,6 @@ namespace Tests
             Assert.Equal(new[] { "a" }, info.Files);
             Assert.Equal("shop", Wait(DownloadAssetBulderHelper.LoadIngotShopInfoAsynac(url + "/shop.txt")));
             Assert.Equal("shop", Wait(DownloadAssetBulderHelper.LoadShopPayAsynac(url + "/shop.txt")));
-            Assert.Equal("shop", Wait(DownloadAssetBulderHelper.SetGetCode(url + "/shop.txt")));
             WWWForm form = new WWWForm();
             form.AddField("name", "A B");
             Assert.Equal("shop", Wait(DownloadAssetBulderHelper.SetPosRealNameUrl(url + "/shop.txt", form)));

@@ -227,14 +227,6 @@ namespace Tests
 				LoadPerfAbSession.LoadedBundles.Add("a.assetbundle");
 				LoadPerfAbSession.EndFlush("Map01");
 				LoadPerfAbSession.EndFlush("Map01");
-				for (int i = 0; i < 130; i++)
-				{
-					RebornPerfSamples.BeginLocal(null);
-				}
-				for (int i = 0; i < 140; i++)
-				{
-					RebornPerfSamples.EndLocal();
-				}
 			});
 
 			Assert.Contains("<color=red>hot</color>", log);

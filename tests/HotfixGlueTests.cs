@@ -49,9 +49,11 @@ namespace Tests
 			AppDomain app = InitializedDomain();
 			ILIntepreter intp = new ILIntepreter(app);
 
-			// Initialize throws if a lookup finds no member, so every binding's members were found.
+			// A plain lookup that finds no member makes Initialize throw (a null key), but a generic
+			// lookup that finds none is skipped silently: FromJson's redirection is called below.
 			Assert.True(app.Redirections.ContainsKey(typeof(RebornPerfSamples).GetMethod("Begin", new[] { typeof(string) })));
-			Assert.Null(intp.CallRedirection(typeof(Log).GetMethod("DebugRed"), "red"));
+			string red = HelperTests.CaptureLog(() => intp.CallRedirection(typeof(Log).GetMethod("DebugRed"), "red"));
+			Assert.Contains("<color=red>red</color>", red);
 			Assert.Equal(LayerMask.NameToLayer("UI"), intp.CallRedirection(typeof(LayerNames).GetMethod("GetLayerInt"), "UI"));
 
 			MethodInfo fromJson = typeof(JsonHelper).GetMethod("FromJson").MakeGenericMethod(typeof(VersionInfo));

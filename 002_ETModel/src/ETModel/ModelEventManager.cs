@@ -5,8 +5,9 @@ namespace ETModel
 {
     /// <summary>
     /// The type of Game.EventManager: named UI events (ModelEventTypeId) broadcast to listeners,
-    /// with no argument or one. A listener receives a broadcast only when its delegate type
-    /// matches the broadcast's, e.g. Action&lt;Vector2&gt; for UI_JOYSTICK_VALUE.
+    /// with no argument or one. A broadcast reaches the listeners only when its delegate type
+    /// matches theirs, e.g. Action&lt;Vector2&gt; for UI_JOYSTICK_VALUE. All listeners of one event
+    /// share one type: adding one of another type throws ArgumentException in Delegate.Combine.
     /// </summary>
     public class ModelEventManager
     {

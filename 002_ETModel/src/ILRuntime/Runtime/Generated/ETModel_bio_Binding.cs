@@ -227,7 +227,8 @@ namespace ILRuntime.Runtime.Generated
             ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
             __intp.Free(ptr);
 
-            // Writes straight through to bioGo.transform.eulerAngles.
+            // Stores the heading normalized (without its y part under Lock_Y). The GameObject
+            // only turns to it on the next move().
             instance.direction = direction;
             return ret;
         }
@@ -241,7 +242,8 @@ namespace ILRuntime.Runtime.Generated
             ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
             __intp.Free(ptr);
 
-            // Depends on setFollowPlayer having supplied the player transform first.
+            // The spawn position until setFollowPlayer gives a transform, then that transform's
+            // position plus fix as of the last AggregateBehavior.
             Vector3 followPosition = instance.FollowPosition;
             return ILIntepreter.PushObject(ret, __mStack, followPosition, false);
         }
@@ -354,8 +356,8 @@ namespace ILRuntime.Runtime.Generated
         static StackObject* AssignFromStack_bioGo_0(ref object o, ILIntepreter __intp, StackObject* ptr_of_this_method, IList<object> __mStack)
         {
             AppDomain domain = __intp.AppDomain;
-            // position, direction and Die all dereference bioGo, so the assigned value must be a
-            // live GameObject.
+            // position, move and Die all dereference bioGo, so the assigned value must not be
+            // null.
             GameObject value = (GameObject)typeof(GameObject).CheckCLRTypes(StackObject.ToObject(ptr_of_this_method, domain, __mStack));
             ((ETModel.bio)o).bioGo = value;
             return ptr_of_this_method;
