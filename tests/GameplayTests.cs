@@ -155,6 +155,32 @@ namespace Tests
 			Assert.Empty(ai.bios);
 		}
 
+		[Fact]
+		public void J16_EachStepMovesEveryLiveCreatureOnceAndCullsAllThatLeft()
+		{
+			Bundle("fish", "Fish.prefab");
+			BiosAi ai = Game.Scene.AddComponent<BiosAi>();
+			for (int x = 40; x <= 60; x += 10)
+			{
+				ai.AddBio("Fish", new Vector3(x, 0, 0), Vector3.right);
+			}
+			Frames(0.02f);
+			Assert.Empty(ai.bios);
+
+			// The first dies on the second step; the one after it still moves on that step.
+			ai.AddBio("Fish", Vector3.zero, Vector3.right, 2, 0.01f);
+			bio runner = ai.AddBio("Fish", Vector3.zero, Vector3.right, 2);
+			// Off the ground (there is none) a ground follower keeps its height.
+			bio follower = ai.AddBio("Fish", new Vector3(0, 0.5f, 0), Vector3.right, 2);
+			follower.SetGroundMove(true, 1f);
+			Frames(0.02f);
+			float height = follower.position.y;
+			Frames(0.18f);
+			Assert.Equal(2, ai.bios.Count);
+			Assert.Equal(0.4f, runner.position.x, 3);
+			Assert.Equal(height, follower.position.y, 3);
+		}
+
 		// ---------- J17 path finding ----------
 
 		private static List<AstarNode> FindPath(int sx, int sz, int tx, int tz)
@@ -505,6 +531,10 @@ namespace Tests
 			Assert.NotEqual(Vector3.zero, fly.Obj.transform.position);
 			Frames(1.5f);
 			Assert.True(Vector3.Distance(new Vector3(0, 2.5f, 20), fly.Obj.transform.position) < 0.01f);
+
+			// Without a start the effect is recycled.
+			fly.AwakePlayAnim(null, to.transform);
+			Assert.False(effect.activeSelf);
 		}
 
 		[Fact]

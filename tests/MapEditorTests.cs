@@ -106,6 +106,12 @@ namespace Tests
 			tool.brushSize = 3;
 			tool.PaintAt(1, 0, true);
 			Assert.Equal(new HashSet<int> { 0, 1, 2, 4, 5, 6 }, new HashSet<int>(tool.mapDic.Keys));
+
+			// At the right and left edges the brushes do not wrap into the next or previous row.
+			tool.PaintAt(3, 2, true);
+			Assert.Equal(new HashSet<int> { 0, 1, 2, 4, 5, 6, 7, 10, 11, 14, 15 }, new HashSet<int>(tool.mapDic.Keys));
+			tool.PaintSafeZone(0, 2, true);
+			Assert.Equal(new HashSet<int> { 8, 9, 12, 13 }, new HashSet<int>(tool.safeZoneDic.Keys));
 		}
 
 		[Fact]

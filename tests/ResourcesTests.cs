@@ -285,6 +285,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LowSpecDecor_EveryMatchingRuleApplies_KeptObjectsHideFromTheirLaterLevel()
+		{
+			// powerslash keeps one "glow" and one "yan" from Near, and hides both names from Far.
+			GameObject fx = new GameObject("powerslash");
+			GameObject[] parts = { Child(fx, "glow"), Child(fx, "glow"), Child(fx, "yan") };
+			foreach (GameObject part in parts)
+			{
+				part.AddComponent<MeshRenderer>();
+			}
+			PooledGoLease lease = PooledGoLease.GetOrAdd(fx);
+
+			lease.ApplyLowSpecDecor(SkillVfxLowSpecDecor.Lod.Mid);
+			Assert.Equal(new[] { true, false, true }, Array.ConvertAll(parts, part => part.activeSelf));
+			lease.ApplyLowSpecDecor(SkillVfxLowSpecDecor.Lod.Far);
+			Assert.All(parts, part => Assert.False(part.activeSelf));
+		}
+
+		[Fact]
 		public void MaterialBranches_EmptySlotGetsFallback_OwnedReadyMaterialIsKept()
 		{
 			GameObject fx = new GameObject("fx");

@@ -575,7 +575,7 @@ public class MapJsonCreate : MonoBehaviour
             {
                 int px = currX - half + bx;
                 int idx = (currZ - half + bz) * GridX + px;
-                if (idx < 0 || idx >= maxCount) continue;
+                if (px < 0 || px >= GridX || idx < 0 || idx >= maxCount) continue;
                 if (block)
                 {
                     mapDic[idx] = 1;
@@ -599,7 +599,7 @@ public class MapJsonCreate : MonoBehaviour
             {
                 int px = currX - half + bx;
                 int idx = (currZ - half + bz) * GridX + px;
-                if (idx < 0 || idx >= maxCount) continue;
+                if (px < 0 || px >= GridX || idx < 0 || idx >= maxCount) continue;
                 // Safe zones are added only on walkable cells. Erasing removes the mark whatever
                 // the cell state.
                 if (addZone)

@@ -26,12 +26,12 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
         onMove = false;
         idlePoint = new Queue<Vector3>();
         startTrans = star;
-        endTrans = end.position + Vector3.up * 2.5f;
         Obj.SetActive(false);
-        // Obj is placed at the start before showing, so the first tween leaves from there.
-        Obj.transform.position = startTrans.position;
-        if (startTrans != null && endTrans != null)
+        if (startTrans != null && end != null)
         {
+            endTrans = end.position + Vector3.up * 2.5f;
+            // Obj is placed at the start before showing, so the first tween leaves from there.
+            Obj.transform.position = startTrans.position;
             PlayAnim();
         }
         else

@@ -131,13 +131,13 @@ namespace ETModel
         private void BiosMove()
         {
             // Steering and moving share one pass, so later creatures see earlier ones already
-            // moved this step.
-            for (int i = 0; i < bios.Count; i++)
+            // moved this step. A copy is walked, since a creature that dies in move() leaves bios.
+            foreach (bio item in bios.ToArray())
             {
-                bios[i].AggregateBehavior(bios);
-                bios[i].move();
+                item.AggregateBehavior(bios);
+                item.move();
             }
-            for (int i = 0; i < bios.Count; i++)
+            for (int i = bios.Count - 1; i >= 0; i--)
             {
                 // The distance is measured in 3D from bioExistCircle, so height counts toward the
                 // range.

@@ -226,6 +226,7 @@ namespace ETModel
                 GameObject go = unique[i];
                 if (go == null) continue;
                 string goName = go.name;
+                byte minLod = byte.MaxValue;
 
                 for (int r = 0; r < rules.Length; r++)
                 {
@@ -234,8 +235,7 @@ namespace ETModel
 
                     if (rule.Kind == RuleKind.DisableAll)
                     {
-                        resultTargets.Add(go);
-                        resultMinLods.Add((byte)rule.MinLod);
+                        if ((byte)rule.MinLod < minLod) minLod = (byte)rule.MinLod;
                     }
                     else
                     {
@@ -248,16 +248,19 @@ namespace ETModel
                         // Count is how many same-name objects were seen before this one, so with
                         // KeepCount 1 and three "yan" objects the counts are 0, 1 and 2, and only
                         // the second and third become targets.
-                        if (count >= rule.KeepCount) // count 为 0-based：超过 KeepCount 的同名对象才禁用
+                        if (count >= rule.KeepCount && (byte)rule.MinLod < minLod) // count 为 0-based：超过 KeepCount 的同名对象才禁用
                         {
-                            resultTargets.Add(go);
-                            resultMinLods.Add((byte)rule.MinLod);
+                            minLod = (byte)rule.MinLod;
                         }
                     }
-                    // Only the first rule whose name matches is applied to an object. When a name
-                    // appears in several rules, their order in the table decides which one takes
-                    // effect.
-                    break;
+                }
+
+                // Every rule whose name matches applies; an object that several rules target is
+                // listed once, with the lowest start level among them.
+                if (minLod != byte.MaxValue)
+                {
+                    resultTargets.Add(go);
+                    resultMinLods.Add(minLod);
                 }
             }
 

@@ -182,7 +182,8 @@ namespace ETModel
                     maxY = hits[i].point.y;
                 }
             }
-            pos.y += hOff;
+            if (hit)
+                pos.y += hOff;
             position = pos;
             return hit;
         }
