@@ -11,8 +11,7 @@ using System.Threading.Tasks;
 namespace ContentServer
 {
     /// <summary>
-    /// Maps a request path "/a/b.txt" to the file root/a/b.txt: 200 with its bytes, or 404. Port 0
-    /// takes a free port; Port tells which.
+    /// Maps a request path "/a/b.txt" to the file root/a/b.txt: 200 with its bytes, or 404.
     /// </summary>
     public sealed class CdnServer : IDisposable
     {
@@ -25,8 +24,6 @@ namespace ContentServer
             this.root = Path.GetFullPath(root);
             this.listener = new TcpListener(IPAddress.Loopback, port);
         }
-
-        public int Port => ((IPEndPoint)this.listener.LocalEndpoint).Port;
 
         /// <summary>Every request served so far, in arrival order.</summary>
         public List<ContentRequest> Requests

@@ -44,19 +44,9 @@ namespace DG.Tweening
     /// <summary>Control of a running tween.</summary>
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween where it is; the scripts always pass complete = false.</summary>
+        public static void Kill(this Tween t, bool complete)
         {
-            if (!t.active)
-            {
-                return;
-            }
-            if (complete)
-            {
-                t.Apply(1f);
-                t.active = false;
-                t.onComplete?.Invoke();
-                return;
-            }
             t.active = false;
         }
 

@@ -105,19 +105,16 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Kills every tween whose target is the given object; returns how many.</summary>
-        public static int Kill(object targetOrId, bool complete = false)
+        /// <summary>Stops every tween whose target is the given object.</summary>
+        public static void Kill(object targetOrId)
         {
-            int count = 0;
-            foreach (Tween tween in tweens.ToArray())
+            foreach (Tween tween in tweens)
             {
-                if (tween.active && ReferenceEquals(tween.target, targetOrId))
+                if (ReferenceEquals(tween.target, targetOrId))
                 {
-                    tween.Kill(complete);
-                    count++;
+                    tween.active = false;
                 }
             }
-            return count;
         }
     }
 

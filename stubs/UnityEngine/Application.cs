@@ -7,18 +7,12 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    /// <summary>Where the player runs (stand-in for UnityEngine.RuntimePlatform; values as Unity's).</summary>
+    /// <summary>Where the player runs (stand-in for UnityEngine.RuntimePlatform): the desktop players only.</summary>
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        OSXPlayer,
+        WindowsPlayer,
+        LinuxPlayer
     }
 
     /// <summary>Application settings and paths (stand-in for UnityEngine.Application).</summary>

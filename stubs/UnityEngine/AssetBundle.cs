@@ -1,9 +1,9 @@
 // Stand-in for Unity's AssetBundle, AssetBundleCreateRequest and AssetBundleManifest. A bundle file is a zip
 // archive whose entries are the bundle's assets: ".bytes" and ".txt" entries load as TextAsset (their bytes);
-// an entry named "AssetBundleManifest" (or "*.manifest") loads as AssetBundleManifest from its text, one line a
-// bundle: "name: dep1, dep2"; any other entry loads as a blank placeholder of the asked type named after the
-// entry without its extension (a prefab GameObject asset unless its extension says otherwise). A bundle hands out
-// the same object each time an asset is asked for.
+// an entry named "AssetBundleManifest" loads as AssetBundleManifest from its text, one line a bundle:
+// "name: dep1, dep2"; ".wav", ".mp3" and ".ogg" entries load as a blank AudioClip; any other entry loads as a
+// prefab GameObject asset. Assets are named after their entry without its extension. A bundle hands out the same
+// object each time an asset is asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         private readonly List<KeyValuePair<string, byte[]>> entries;
         private readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        private bool unloaded;
 
         private AssetBundle(string path, List<KeyValuePair<string, byte[]>> entries)
         {
@@ -51,35 +50,22 @@ namespace UnityEngine
             return request;
         }
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-
         /// <summary>
         /// The asset of the entry named <paramref name="name"/> (case-insensitive; full path or last segment, with or
-        /// without extension) as <paramref name="type"/>, or null when there is no such entry or it is of another type.
+        /// without extension), or null when there is no such entry.
         /// </summary>
-        public Object LoadAsset(string name, Type type)
+        public Object LoadAsset(string name)
         {
-            if (unloaded)
-            {
-                Debug.LogError("AssetBundle " + this.name + " has been unloaded");
-                return null;
-            }
             KeyValuePair<string, byte[]>? entry = FindEntry(name);
             if (entry == null) return null;
             string entryName = entry.Value.Key;
-            Type assetType = AssetType(entryName, type);
-            if (assetType == null) return null;
-            string key = entryName + "|" + assetType.FullName;
             Object asset;
-            if (!assets.TryGetValue(key, out asset) || !IsAlive(asset))
+            if (!assets.TryGetValue(entryName, out asset) || !IsAlive(asset))
             {
-                asset = Create(entryName, entry.Value.Value, assetType);
-                if (asset == null) return null;
-                assets[key] = asset;
+                asset = Create(entryName, entry.Value.Value);
+                assets[entryName] = asset;
             }
-            return type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
+            return asset;
         }
 
         /// <summary>Releases the bundle; with <paramref name="unloadAllLoadedObjects"/> its assets are destroyed too.</summary>
@@ -90,17 +76,11 @@ namespace UnityEngine
                 foreach (Object asset in assets.Values) DestroyImmediate(asset, true);
             }
             assets.Clear();
-            unloaded = true;
         }
 
         private static AssetBundle Read(string path, out string error)
         {
             error = null;
-            if (!File.Exists(path))
-            {
-                error = "Unable to open archive file: " + path;
-                return null;
-            }
             try
             {
                 List<KeyValuePair<string, byte[]>> entries = new List<KeyValuePair<string, byte[]>>();
@@ -121,7 +101,7 @@ namespace UnityEngine
             }
             catch (InvalidDataException)
             {
-                error = "Failed to read data for the AssetBundle '" + Path.GetFileName(path) + "'.";
+                error = "not a bundle: " + path;
                 return null;
             }
         }
@@ -155,38 +135,16 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>The type the entry loads as when <paramref name="asked"/> is requested; null when it cannot be that.</summary>
-        private static Type AssetType(string entryName, Type asked)
-        {
-            string ext = Path.GetExtension(entryName).ToLowerInvariant();
-            string baseName = Path.GetFileNameWithoutExtension(entryName);
-            Type natural;
-            if (ext == ".bytes" || ext == ".txt") natural = typeof(TextAsset);
-            else if (ext == ".manifest" || string.Equals(baseName, "AssetBundleManifest", StringComparison.OrdinalIgnoreCase)) natural = typeof(AssetBundleManifest);
-            else if (ext == ".mat") natural = typeof(Material);
-            else if (ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".tga" || ext == ".psd") natural = typeof(Texture2D);
-            else if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") natural = typeof(AudioClip);
-            else if (ext == ".controller") natural = typeof(RuntimeAnimatorController);
-            else natural = typeof(GameObject);
-
-            if (asked.IsAssignableFrom(natural)) return natural;
-            if (natural == typeof(TextAsset) || natural == typeof(AssetBundleManifest)) return null;
-            if (typeof(Component).IsAssignableFrom(asked)) return typeof(GameObject);
-            return asked.IsAbstract ? null : asked;
-        }
-
-        private static Object Create(string entryName, byte[] data, Type type)
+        /// <summary>The asset an entry loads as, by its name and extension.</summary>
+        private static Object Create(string entryName, byte[] data)
         {
             string assetName = StripExtension(entryName.Substring(entryName.LastIndexOf('/') + 1));
+            string ext = Path.GetExtension(entryName).ToLowerInvariant();
             Object asset;
-            if (type == typeof(TextAsset)) asset = new TextAsset(data);
-            else if (type == typeof(AssetBundleManifest)) asset = AssetBundleManifest.Parse(Encoding.UTF8.GetString(data));
-            else if (type == typeof(GameObject)) asset = GameObject.CreateAsset(assetName);
-            else if (type == typeof(Material)) asset = new Material(Shader.Find("Hidden/InternalErrorShader"));
-            else if (type == typeof(Texture2D)) asset = new Texture2D(4, 4);
-            else if (type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) asset = (Object)Activator.CreateInstance(type, true);
-            else return null;
+            if (ext == ".bytes" || ext == ".txt") asset = new TextAsset(data);
+            else if (string.Equals(assetName, "AssetBundleManifest", StringComparison.OrdinalIgnoreCase)) asset = AssetBundleManifest.Parse(Encoding.UTF8.GetString(data));
+            else if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") asset = new AudioClip();
+            else asset = GameObject.CreateAsset(assetName);
             asset.name = assetName;
             return asset;
         }
@@ -240,7 +198,7 @@ namespace UnityEngine
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Length == 0) continue;
                 int colon = line.IndexOf(':');
                 string bundle = (colon >= 0 ? line.Substring(0, colon) : line).Trim();
                 string[] deps = colon >= 0

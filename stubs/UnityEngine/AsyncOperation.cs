@@ -6,13 +6,12 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    /// <summary>An operation finishing over later frames; a coroutine may yield it to wait until it is done.</summary>
-    public partial class AsyncOperation : YieldInstruction
+    /// <summary>An operation finishing over later frames.</summary>
+    public partial class AsyncOperation
     {
         private static readonly List<AsyncOperation> pending = new List<AsyncOperation>();
         private int workDone;
         private bool done;
-        private Action<AsyncOperation> completedHandlers;
 
         static AsyncOperation()
         {
@@ -27,18 +26,8 @@ namespace UnityEngine
 
         public bool isDone => done;
 
-        /// <summary>Runs when the operation is done; a handler added after that runs at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (done) value?.Invoke(this);
-                else completedHandlers += value;
-            }
-            remove { completedHandlers -= value; }
-        }
-
-        protected internal override bool KeepWaiting => !done;
+        /// <summary>Runs when the operation is done.</summary>
+        public event Action<AsyncOperation> completed;
 
         /// <summary>Called from any thread when the work has finished; the main thread completes it next frame.</summary>
         internal void WorkFinished() => Interlocked.Exchange(ref workDone, 1);
@@ -52,7 +41,7 @@ namespace UnityEngine
                 if (Volatile.Read(ref op.workDone) == 0) continue;
                 lock (pending) pending.Remove(op);
                 op.done = true;
-                op.completedHandlers?.Invoke(op);
+                op.completed?.Invoke(op);
             }
         }
     }

@@ -20,7 +20,7 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 
         /// <summary>The url-encoded body: name=value pairs joined by '&amp;'.</summary>
-        public byte[] data
+        internal byte[] data
         {
             get
             {
@@ -33,15 +33,13 @@ namespace UnityEngine
                 return Encoding.UTF8.GetBytes(sb.ToString());
             }
         }
-
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
     }
 }
 
 namespace UnityEngine.Networking
 {
-    /// <summary>Receives a response body.</summary>
-    public partial class DownloadHandler : IDisposable
+    /// <summary>Keeps a response body in memory.</summary>
+    public partial class DownloadHandler
     {
         private byte[] bytes;
 
@@ -52,26 +50,6 @@ namespace UnityEngine.Networking
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
 
         internal void SetData(byte[] body) => bytes = body;
-
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>Keeps the response body in memory.</summary>
-    public partial class DownloadHandlerBuffer : DownloadHandler
-    {
-    }
-
-    /// <summary>The operation returned by <see cref="UnityWebRequest.SendWebRequest"/>.</summary>
-    public partial class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-        }
-
-        public UnityWebRequest webRequest { get; }
     }
 
     /// <summary>One HTTP request and its response.</summary>
@@ -79,15 +57,17 @@ namespace UnityEngine.Networking
     {
         private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
+        private readonly string url;
+        private readonly string method;
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         private readonly CancellationTokenSource abort = new CancellationTokenSource();
         private byte[] body;
-        private UnityWebRequestAsyncOperation operation;
+        private AsyncOperation operation;
         private long received;
         private long expected = -1;
         private volatile bool finished;
 
-        public UnityWebRequest(string url, string method)
+        private UnityWebRequest(string url, string method)
         {
             this.url = url;
             this.method = method;
@@ -96,21 +76,16 @@ namespace UnityEngine.Networking
         /// <summary>How the request ended.</summary>
         public enum Result
         {
-            InProgress = 0,
-            Success = 1,
-            ConnectionError = 2,
-            ProtocolError = 3,
-            DataProcessingError = 4
+            InProgress,
+            Success,
+            ConnectionError,
+            ProtocolError
         }
-
-        public string url { get; set; }
-
-        public string method { get; set; }
 
         /// <summary>Seconds before the request fails with "Request timeout"; 0 means no limit.</summary>
         public int timeout { get; set; }
 
-        public DownloadHandler downloadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         /// <summary>True once the main thread has seen the response (the frame after it arrived).</summary>
         public bool isDone => operation != null && operation.isDone;
@@ -136,38 +111,28 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+            return new UnityWebRequest(uri, "GET");
         }
 
+        /// <summary>A POST of the form's fields; the caller sets the Content-Type header.</summary>
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
-            UnityWebRequest request = new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer() };
-            request.body = formData.data;
-            foreach (KeyValuePair<string, string> h in formData.headers) request.SetRequestHeader(h.Key, h.Value);
-            return request;
+            return new UnityWebRequest(uri, "POST") { body = formData.data };
         }
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
-        /// <summary>Starts the request on a background task and returns the operation that completes with it.</summary>
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        /// <summary>Starts the request on a background task; isDone turns true the frame after it ends.</summary>
+        public void SendWebRequest()
         {
-            if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent");
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new AsyncOperation();
             Task.Run(Run);
-            return operation;
         }
 
-        /// <summary>Stops a request in flight; it ends as a connection error "Request aborted".</summary>
-        public void Abort()
-        {
-            if (!finished) abort.Cancel();
-        }
-
+        /// <summary>Stops a request in flight.</summary>
         public void Dispose()
         {
-            Abort();
-            downloadHandler?.Dispose();
+            if (!finished) abort.Cancel();
         }
 
         private async Task Run()
@@ -193,11 +158,11 @@ namespace UnityEngine.Networking
                                 Interlocked.Add(ref received, n);
                             }
                         }
-                        downloadHandler?.SetData(buffer.ToArray());
+                        downloadHandler.SetData(buffer.ToArray());
                         responseCode = (long)response.StatusCode;
                         if (responseCode >= 400)
                         {
-                            error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                            error = "server answered " + responseCode;
                             result = Result.ProtocolError;
                         }
                         else
@@ -208,17 +173,17 @@ namespace UnityEngine.Networking
                 }
                 catch (OperationCanceledException)
                 {
-                    error = abort.IsCancellationRequested ? "Request aborted" : "Request timeout";
+                    error = abort.IsCancellationRequested ? "aborted" : "Request timeout";
                     result = Result.ConnectionError;
                 }
                 catch (Exception e) when (e is HttpRequestException || e is IOException)
                 {
-                    error = "Cannot connect to destination host";
+                    error = "no connection";
                     result = Result.ConnectionError;
                 }
                 catch (Exception e) when (e is InvalidOperationException || e is UriFormatException || e is NotSupportedException)
                 {
-                    error = "Cannot resolve destination host";
+                    error = "bad address";
                     result = Result.ConnectionError;
                 }
                 finally

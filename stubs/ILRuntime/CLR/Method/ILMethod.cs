@@ -12,9 +12,5 @@ namespace ILRuntime.CLR.Method
         }
 
         internal MethodInfo Method { get; }
-
-        public string Name => Method.Name;
-
-        public int ParameterCount => Method.GetParameters().Length;
     }
 }

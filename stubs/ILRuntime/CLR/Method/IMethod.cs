@@ -4,8 +4,5 @@ namespace ILRuntime.CLR.Method
     /// <summary>A script method (ILMethod) or a host method (CLRMethod).</summary>
     public interface IMethod
     {
-        string Name { get; }
-
-        int ParameterCount { get; }
     }
 }

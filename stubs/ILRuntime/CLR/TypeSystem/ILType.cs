@@ -19,7 +19,7 @@ namespace ILRuntime.CLR.TypeSystem
             this.domain = domain;
         }
 
-        public Type ReflectionType { get; }
+        internal Type ReflectionType { get; }
 
         public string FullName => ReflectionType.FullName;
 

@@ -12,8 +12,8 @@ namespace ILRuntime.Runtime.Enviorment
 {
     /// <summary>
     /// The hot-fix assembly is a real .NET assembly here: LoadAssembly loads it and Invoke calls
-    /// its methods through reflection instead of interpreting IL. Redirections, field accessors
-    /// and cross-binding adaptors are kept in the tables below.
+    /// its methods through reflection instead of interpreting IL. Redirections and field accessors
+    /// are kept in the tables below.
     /// </summary>
     public class AppDomain
     {
@@ -21,11 +21,8 @@ namespace ILRuntime.Runtime.Enviorment
         readonly Dictionary<MethodBase, CLRRedirectionDelegate> redirections = new Dictionary<MethodBase, CLRRedirectionDelegate>();
         readonly Dictionary<FieldInfo, CLRFieldGetterDelegate> fieldGetters = new Dictionary<FieldInfo, CLRFieldGetterDelegate>();
         readonly Dictionary<FieldInfo, CLRFieldSetterDelegate> fieldSetters = new Dictionary<FieldInfo, CLRFieldSetterDelegate>();
-        readonly Dictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>> fieldBindings = new Dictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>>();
-        readonly Dictionary<Type, CrossBindingAdaptor> crossBindingAdaptors = new Dictionary<Type, CrossBindingAdaptor>();
-
-        /// <summary>Script types by full name.</summary>
-        public Dictionary<string, IType> LoadedTypes { get; } = new Dictionary<string, IType>();
+        // Script types by full name.
+        readonly Dictionary<string, ILType> loadedTypes = new Dictionary<string, ILType>();
 
         public IReadOnlyDictionary<MethodBase, CLRRedirectionDelegate> Redirections => redirections;
 
@@ -33,42 +30,28 @@ namespace ILRuntime.Runtime.Enviorment
 
         public IReadOnlyDictionary<FieldInfo, CLRFieldSetterDelegate> FieldSetters => fieldSetters;
 
-        /// <summary>Per field: the copy-to-stack delegate (Key) and the assign-from-stack one (Value).</summary>
-        public IReadOnlyDictionary<FieldInfo, KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>> FieldBindings => fieldBindings;
-
-        /// <summary>Adaptors by the host type they let script classes stand as.</summary>
-        public IReadOnlyDictionary<Type, CrossBindingAdaptor> CrossBindingAdaptors => crossBindingAdaptors;
-
+        /// <summary>Loads the script assembly from the stream and lists its types.</summary>
         public void LoadAssembly(Stream stream)
         {
-            LoadAssembly(stream, null);
-        }
-
-        /// <summary>
-        /// Loads the script assembly (and its symbols, when given) from the streams and lists its
-        /// types in LoadedTypes.
-        /// </summary>
-        public void LoadAssembly(Stream stream, Stream symbol)
-        {
-            Assembly assembly = symbol == null ? Assembly.Load(ReadAll(stream)) : Assembly.Load(ReadAll(stream), ReadAll(symbol));
+            Assembly assembly = Assembly.Load(ReadAll(stream));
             scriptAssemblies.Add(assembly);
             foreach (Type type in assembly.GetTypes())
             {
-                LoadedTypes[type.FullName] = new ILType(type, this);
+                loadedTypes[type.FullName] = new ILType(type, this);
             }
         }
 
-        public IType GetType(string fullname)
+        ILType GetType(string fullname)
         {
-            IType type;
-            LoadedTypes.TryGetValue(fullname, out type);
+            ILType type;
+            loadedTypes.TryGetValue(fullname, out type);
             return type;
         }
 
         /// <summary>Creates an object of a script type with the constructor that takes args.</summary>
         public ILTypeInstance Instantiate(string type, object[] args = null)
         {
-            ILType ilType = (ILType)GetType(type);
+            ILType ilType = GetType(type);
             object instance = Activator.CreateInstance(ilType.ReflectionType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Unwrap(args), null);
             return new ILTypeInstance(ilType, instance);
         }
@@ -79,7 +62,7 @@ namespace ILRuntime.Runtime.Enviorment
         /// </summary>
         public object Invoke(string type, string method, object instance, params object[] p)
         {
-            IType t = GetType(type);
+            ILType t = GetType(type);
             if (t == null)
             {
                 throw new TypeLoadException("script type not loaded: " + type);
@@ -92,10 +75,10 @@ namespace ILRuntime.Runtime.Enviorment
             return Invoke(m, instance, p);
         }
 
-        /// <summary>Calls m on instance (a script object, or null for a static method).</summary>
+        /// <summary>Calls the script method m on instance (a script object, or null for a static method).</summary>
         public object Invoke(IMethod m, object instance, params object[] p)
         {
-            MethodBase method = m is ILMethod ? ((ILMethod)m).Method : ((CLRMethod)m).Method;
+            MethodBase method = ((ILMethod)m).Method;
             try
             {
                 return method.Invoke(Unwrap(instance), Unwrap(p));
@@ -122,14 +105,17 @@ namespace ILRuntime.Runtime.Enviorment
             fieldSetters[f] = setter;
         }
 
+        /// <summary>Kept nowhere: host fields are read and written here only through the getters and setters.</summary>
         public void RegisterCLRFieldBinding(FieldInfo f, CLRFieldBindingDelegate copyToStack, CLRFieldBindingDelegate assignFromStack)
         {
-            fieldBindings[f] = new KeyValuePair<CLRFieldBindingDelegate, CLRFieldBindingDelegate>(copyToStack, assignFromStack);
         }
 
+        /// <summary>
+        /// Kept nowhere: the hot-fix is real .NET here, so its classes derive from host types
+        /// directly and need no adaptor.
+        /// </summary>
         public void RegisterCrossBindingAdaptor(CrossBindingAdaptor adaptor)
         {
-            crossBindingAdaptors[adaptor.BaseCLRType] = adaptor;
         }
 
         internal bool IsScriptType(Type type)

@@ -111,17 +111,8 @@ namespace ILRuntime.Runtime.Intepreter
                 esp = PushObject(esp, mStack, arg);
             }
 
-            StackObject* ret = redirection(this, esp, mStack, new CLRMethod(method), method.IsConstructor);
-            object result = null;
-            if (ret == stackBase + 1)
-            {
-                result = StackObject.ToObject(stackBase, AppDomain, mStack);
-                Free(stackBase);
-            }
-            else if (ret != stackBase)
-            {
-                throw new InvalidOperationException(string.Format("{0}.{1} left {2} slots on the stack", method.DeclaringType, method.Name, ret - stackBase));
-            }
+            StackObject* ret = redirection(this, esp, mStack, new CLRMethod(), method.IsConstructor);
+            object result = ret == stackBase ? null : StackObject.ToObject(stackBase, AppDomain, mStack);
             mStack.Clear();
             return result;
         }
