@@ -112,10 +112,10 @@ namespace Tests
 			Game.EventManager.AddListener(ModelEventTypeId.UI_JOYSTICK_VALUE, onValue);
 			try
 			{
-				PointerEventData press = new PointerEventData(null) { pointerId = 1, position = new Vector2(100, 100), pressEventCamera = camera };
+				PointerEventData press = new PointerEventData { pointerId = 1, position = new Vector2(100, 100), pressEventCamera = camera };
 				joystick.OnPointerDown(press);
-				joystick.OnDrag(new PointerEventData(null) { pointerId = 1, position = new Vector2(300, 100) });
-				joystick.OnPointerUp(new PointerEventData(null) { pointerId = 1 });
+				joystick.OnDrag(new PointerEventData { pointerId = 1, position = new Vector2(300, 100) });
+				joystick.OnPointerUp(new PointerEventData { pointerId = 1 });
 			}
 			finally
 			{

@@ -60,7 +60,7 @@ namespace Tests
 			MonoReference reference = prefab.AddComponent<MonoReference>();
 			foreach (string clip in clips)
 			{
-				reference.datas.Add(new MonoReferenceData { type = MonoReferenceType.AudioClip, key = clip, obj = AudioClip.Create(clip, 44100, 1, 44100, false) });
+				reference.datas.Add(new MonoReferenceData { type = MonoReferenceType.AudioClip, key = clip, obj = AudioClip.Create(clip, 1f) });
 			}
 		}
 
@@ -85,6 +85,14 @@ namespace Tests
 
 		private static AudioPlayRecord LastPlay(AudioSource source) => source.PlayLog[source.PlayLog.Count - 1];
 
+		/// <summary>The state an Animator holds after playing <paramref name="state"/>.</summary>
+		private static int StateHash(string state)
+		{
+			Animator probe = new GameObject("Probe").AddComponent<Animator>();
+			probe.Play(state);
+			return probe.GetCurrentAnimatorStateInfo(0).fullPathHash;
+		}
+
 		// ---------- J16 creatures ----------
 
 		[Fact]
@@ -93,7 +101,7 @@ namespace Tests
 			Bundle("fish", "Fish.prefab");
 			AssetBundleComponent.Instance.LoadBundle("fish");
 			GameObject prefab = (GameObject)AssetBundleComponent.Instance.GetAsset("fish", "Fish");
-			prefab.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Universal Render Pipeline/Lit"));
+			prefab.AddComponent<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material(Shader.Find("Universal Render Pipeline/Lit")) };
 			BiosAi ai = Game.Scene.AddComponent<BiosAi>();
 			int died = 0, culledDied = 0;
 
@@ -297,7 +305,7 @@ namespace Tests
 			GameObject host = Go("Bg");
 			host.SetActive(false);
 			BackgroundAudioComponent background = host.AddComponent<BackgroundAudioComponent>();
-			background.sunod = AudioClip.Create("Wind", 44100, 1, 44100, false);
+			background.sunod = AudioClip.Create("Wind", 1f);
 			host.SetActive(true);
 			AudioSource bgSource = GameObject.Find("BackgroundAudioSource").GetComponent<AudioSource>();
 			Frames(0.1f);
@@ -313,7 +321,7 @@ namespace Tests
 
 			GameObject speaker = Go("Speaker");
 			speaker.SetActive(false);
-			speaker.AddComponent<AudioPlay>().clip = AudioClip.Create("Bell", 5 * 44100, 1, 44100, false);
+			speaker.AddComponent<AudioPlay>().clip = AudioClip.Create("Bell", 5f);
 			speaker.GetComponent<AudioPlay>().waitTime = 1f;
 			speaker.SetActive(true);
 			AudioSource bell = speaker.GetComponent<AudioSource>();
@@ -341,11 +349,11 @@ namespace Tests
 			Frames(0.04f);
 			role.transform.position = Vector3.zero;
 			Frames(0.04f);
-			Assert.True(leaf.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("openDoor"));
+			Assert.Equal(StateHash("openDoor"), leaf.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash);
 			Assert.Equal("opendoor1", LastPlay(audio.SingleAudioSource).Clip.name);
 			role.transform.position = new Vector3(10, 0, 0);
 			Frames(0.04f);
-			Assert.True(leaf.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("closeDoor"));
+			Assert.Equal(StateHash("closeDoor"), leaf.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash);
 			Assert.Equal(3, audio.SingleAudioSource.PlayLog.Count);
 		}
 
@@ -599,7 +607,7 @@ namespace Tests
 			Assert.Same(body.transform, part.transform.parent);
 			Assert.Equal(Vector3.zero, part.transform.localPosition);
 			Assert.Same(body.GetComponent<Animator>().runtimeAnimatorController, part.GetComponent<Animator>().runtimeAnimatorController);
-			Assert.True(part.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+			Assert.Equal(body.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash, part.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash);
 		}
 
 		[Fact]
@@ -628,7 +636,7 @@ namespace Tests
 			proxy.OnPointerDownEvent = () => seen.Add("down");
 			proxy.OnPointerClickEvent = () => seen.Add("click");
 			proxy.OnEndDragEvent = () => seen.Add("end");
-			PointerEventData data = new PointerEventData(null);
+			PointerEventData data = new PointerEventData();
 			proxy.OnPointerEnter(data);
 			proxy.OnPointerDown(data);
 			proxy.OnPointerUp(data);

@@ -246,20 +246,20 @@ namespace Tests
 			Material broken = new Material(Shader.Find("Hidden/InternalErrorShader")) { name = "broken" };
 			Material good = new Material(Shader.Find("Universal Render Pipeline/Particles/Unlit")) { name = "good" };
 			MeshRenderer brokenRenderer = Child(fx, "zhezhao").AddComponent<MeshRenderer>();
-			brokenRenderer.sharedMaterial = broken;
+			brokenRenderer.sharedMaterials = new[] { broken };
 			MeshRenderer goodRenderer = Child(fx, "Plane (1)").AddComponent<MeshRenderer>();
-			goodRenderer.sharedMaterial = good;
+			goodRenderer.sharedMaterials = new[] { good };
 			GameObject core = Child(fx, "core");
-			core.AddComponent<MeshRenderer>().sharedMaterial = good;
+			core.AddComponent<MeshRenderer>().sharedMaterials = new[] { good };
 
 			SkillVfxMaterialService.EnsureMaterialState(fx);
 			PooledGoLease lease = fx.GetComponent<PooledGoLease>();
-			Material repaired = brokenRenderer.sharedMaterial;
+			Material repaired = brokenRenderer.sharedMaterials[0];
 			Assert.NotSame(broken, repaired);
 			Assert.Equal("Universal Render Pipeline/Particles/Unlit", repaired.shader.name);
 			Assert.Equal("Hidden/InternalErrorShader", broken.shader.name);
 			Assert.True(lease.IsOwnedMaterial(repaired));
-			Material clone = goodRenderer.sharedMaterial;
+			Material clone = goodRenderer.sharedMaterials[0];
 			Assert.NotSame(good, clone);
 			Assert.Same(good.shader, clone.shader);
 			Assert.True(lease.IsOwnedMaterial(clone));

@@ -1,7 +1,6 @@
-// Stand-in for Unity's Animator (and the UnityEngine.Animations namespace): keeps its parameters, speed,
-// controller and the state last played; no animation is evaluated.
+// Stand-in for Unity's Animator (and the UnityEngine.Animations namespace): keeps its parameters, controller and
+// the state last played; no animation is evaluated.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -16,13 +15,6 @@ namespace UnityEngine
         public int fullPathHash { get; internal set; }
 
         public float normalizedTime { get; internal set; }
-
-        /// <summary>True when the state is <paramref name="name"/> (short name, or "Layer.State" full path).</summary>
-        public bool IsName(string name)
-        {
-            return fullPathHash != 0 && (Animator.StringToHash(name) == fullPathHash
-                || Animator.StringToHash("Base Layer." + name) == fullPathHash);
-        }
     }
 
     /// <summary>Drives a character's animation state machine; here it keeps parameters and the played state.</summary>
@@ -31,25 +23,14 @@ namespace UnityEngine
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
-        public float speed { get; set; } = 1f;
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        /// <summary>Unity's name hash (CRC-32 of the UTF-8 name).</summary>
-        public static int StringToHash(string name)
-        {
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in Encoding.UTF8.GetBytes(name ?? ""))
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-            }
-            return (int)~crc;
-        }
 
         public void SetBool(string name, bool value) => bools[name] = value;
 
-        /// <summary>The bool or trigger parameter's value (a trigger stays set: no state machine consumes it).</summary>
+        /// <summary>
+        /// The bool or trigger parameter's value, as the engine's state machine reads it (a host reads it in its place;
+        /// a trigger stays set, since no state machine consumes it).
+        /// </summary>
         public bool GetBool(string name)
         {
             bool v;
@@ -58,8 +39,8 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => bools[name] = true;
 
-        /// <summary>Goes to state <paramref name="stateName"/> on the base layer.</summary>
-        public void Play(string stateName) => Play(StringToHash("Base Layer." + stateName), 0, 0f);
+        /// <summary>Goes to state <paramref name="stateName"/> on layer 0; the state is kept as its name's hash.</summary>
+        public void Play(string stateName) => Play(stateName.GetHashCode(), 0, 0f);
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
@@ -82,13 +63,9 @@ namespace UnityEngine
 
 namespace UnityEngine.Animations
 {
-    /// <summary>Axes a constraint acts on (present so the scripts' <c>using UnityEngine.Animations</c> resolves).</summary>
-    [System.Flags]
+    /// <summary>Present only so the scripts' <c>using UnityEngine.Animations</c> resolves; nothing uses its values.</summary>
     public enum Axis
     {
-        None = 0,
-        X = 1,
-        Y = 2,
-        Z = 4
+        None = 0
     }
 }

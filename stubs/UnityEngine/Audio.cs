@@ -1,6 +1,6 @@
 // Stand-in for Unity's AudioClip and AudioSource: clips have a name and length; a source keeps its settings,
-// plays by the clock (isPlaying until the clip's length has passed, unless looping) and records every play
-// in PlayLog so callers can see what was played. No sound is made.
+// plays by the clock (isPlaying until the clip's length has passed, unless looping) and records each play on it
+// in PlayLog so a host can see what was played. No sound is made.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,11 +10,8 @@ namespace UnityEngine
     {
         public float length { get; private set; }
 
-        /// <summary>A clip of <paramref name="lengthSamples"/> samples at <paramref name="frequency"/> Hz.</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-        }
+        /// <summary>A clip named <paramref name="name"/> lasting <paramref name="length"/> seconds (a host's sound asset).</summary>
+        public static AudioClip Create(string name, float length) => new AudioClip { name = name, length = length };
     }
 
     /// <summary>One play an AudioSource made (stand-in record).</summary>
@@ -22,9 +19,6 @@ namespace UnityEngine
     {
         public AudioClip Clip;
         public float VolumeScale;
-        public bool OneShot;
-        public float Time;
-        public Vector3 Point;
     }
 
     /// <summary>Plays clips; keeps its settings and a record of what it played.</summary>
@@ -36,9 +30,6 @@ namespace UnityEngine
 
         /// <summary>Every play on this source in order (stand-in record).</summary>
         public List<AudioPlayRecord> PlayLog { get; private set; } = new List<AudioPlayRecord>();
-
-        /// <summary>Every <see cref="PlayClipAtPoint"/> call in order (stand-in record).</summary>
-        public static List<AudioPlayRecord> PointPlayLog { get; } = new List<AudioPlayRecord>();
 
         public AudioClip clip { get; set; }
 
@@ -65,7 +56,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             Start(clip);
-            PlayLog.Add(new AudioPlayRecord { Clip = clip, VolumeScale = 1f, Time = Time.time });
+            PlayLog.Add(new AudioPlayRecord { Clip = clip, VolumeScale = 1f });
         }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
@@ -74,7 +65,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             if (!isPlaying || Time.time + clip.length / Pitch() > startTime + playLength) Start(clip);
-            PlayLog.Add(new AudioPlayRecord { Clip = clip, VolumeScale = volumeScale, OneShot = true, Time = Time.time });
+            PlayLog.Add(new AudioPlayRecord { Clip = clip, VolumeScale = volumeScale });
         }
 
         public void Stop()
@@ -82,10 +73,9 @@ namespace UnityEngine
             playing = false;
         }
 
-        /// <summary>Plays a clip at a world point on a temporary source.</summary>
+        /// <summary>Plays a clip at a world point on a temporary source; nothing is kept of it.</summary>
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
         {
-            PointPlayLog.Add(new AudioPlayRecord { Clip = clip, VolumeScale = 1f, OneShot = true, Time = Time.time, Point = position });
         }
 
         protected internal override void OnCloned(Component original)

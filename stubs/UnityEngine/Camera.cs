@@ -7,17 +7,18 @@ namespace UnityEngine
     {
         public bool allowHDR { get; set; } = true;
 
-        public float fieldOfView { get; set; } = 60f;
-
-        public float nearClipPlane { get; set; } = 0.3f;
-
-        public float farClipPlane { get; set; } = 1000f;
-
+        /// <summary>True for a flat projection (a host sets it up with the scene, as for a UI camera).</summary>
         public bool orthographic { get; set; }
 
-        public float orthographicSize { get; set; } = 5f;
+        internal float fieldOfView { get; } = 60f;
 
-        public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
+        internal float nearClipPlane { get; } = 0.3f;
+
+        internal float farClipPlane { get; } = 1000f;
+
+        internal float orthographicSize { get; } = 5f;
+
+        internal float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         /// <summary>The shader set by <see cref="SetReplacementShader"/> (null when none).</summary>
         public Shader replacementShader { get; private set; }

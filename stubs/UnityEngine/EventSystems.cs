@@ -1,82 +1,52 @@
-// Stand-in for Unity's UnityEngine.EventSystems types the scripts use: event data, the pointer handler
-// interfaces, EventTrigger and the UIBehaviour base. Input is not routed here: callers invoke the handlers.
+// Stand-in for Unity's UnityEngine.EventSystems types the scripts use: pointer event data, the pointer handler
+// interfaces and EventTrigger. Input is not routed here: a host invokes the handlers.
 
 namespace UnityEngine.EventSystems
 {
-    /// <summary>Marks a component that receives UI events.</summary>
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }
 
-    /// <summary>Base of UI components.</summary>
-    public partial class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    /// <summary>The scene's UI event dispatcher.</summary>
-    public partial class EventSystem : UIBehaviour
-    {
-    }
-
-    /// <summary>Data carried by a UI event.</summary>
-    public partial class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            this.eventSystem = eventSystem;
-        }
-
-        public EventSystem eventSystem { get; }
-    }
-
     /// <summary>A pointer (mouse or touch) event: where it is, which pointer, and the cameras involved.</summary>
-    public partial class PointerEventData : BaseEventData
+    public partial class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public int pointerId { get; set; } = -1;
+        public int pointerId { get; set; }
 
         public Vector2 position { get; set; }
 

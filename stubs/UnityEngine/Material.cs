@@ -1,7 +1,6 @@
 // Stand-in for Unity's Material: holds its shader, property values, texture scale/offset, keywords and render
 // queue. HasProperty follows the shader's declared properties; nothing is drawn.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
         private Dictionary<string, object> values = new Dictionary<string, object>();
         private Dictionary<string, Vector4> textureST = new Dictionary<string, Vector4>();
         private List<string> keywords = new List<string>();
-        private int customQueue = -1;
 
         public Material(Shader shader)
         {
@@ -28,18 +26,10 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        /// <summary>The shader's queue unless one was set (-1 goes back to the shader's).</summary>
-        public int renderQueue
-        {
-            get { return customQueue >= 0 ? customQueue : (shader != null ? shader.RenderQueue : 2000); }
-            set { customQueue = value; }
-        }
+        /// <summary>The draw order the material was given (2000 until set).</summary>
+        public int renderQueue { get; set; } = 2000;
 
-        public string[] shaderKeywords
-        {
-            get { return keywords.ToArray(); }
-            set { keywords = value == null ? new List<string>() : value.Distinct().ToList(); }
-        }
+        public string[] shaderKeywords => keywords.ToArray();
 
         /// <summary>True when the shader declares the property.</summary>
         public bool HasProperty(string name) => shader != null && shader.HasProperty(name);
@@ -99,7 +89,7 @@ namespace UnityEngine
             values = new Dictionary<string, object>(source.values);
             textureST = new Dictionary<string, Vector4>(source.textureST);
             keywords = new List<string>(source.keywords);
-            customQueue = source.customQueue;
+            renderQueue = source.renderQueue;
         }
 
         /// <summary>The set value, else the shader's default, else null.</summary>

@@ -11,11 +11,5 @@ namespace UnityEngine
         public bool isEmpty => Values.Count == 0;
 
         public void SetVector(string name, Vector4 value) => Values[name] = value;
-
-        public Vector4 GetVector(string name)
-        {
-            object v;
-            return Values.TryGetValue(name, out v) && v is Vector4 x ? x : Vector4.zero;
-        }
     }
 }

@@ -19,12 +19,7 @@ namespace UnityEngine
 
         public static int GetQualityLevel() => level;
 
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-        {
-            if (index < 0) index = 0;
-            if (index >= levelNames.Length) index = levelNames.Length - 1;
-            level = index;
-        }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
 
         /// <summary>The current level's pipeline asset (null: the one in GraphicsSettings applies).</summary>
         public static RenderPipelineAsset renderPipeline

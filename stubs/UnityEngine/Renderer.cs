@@ -16,17 +16,6 @@ namespace UnityEngine
 
         public int sortingOrder { get; set; }
 
-        /// <summary>The first slot's material, shared with every other user of it.</summary>
-        public Material sharedMaterial
-        {
-            get { return slots.Length > 0 ? slots[0] : null; }
-            set
-            {
-                if (slots.Length == 0) slots = new Material[1];
-                slots[0] = value;
-            }
-        }
-
         /// <summary>A copy of the slot array; assigning replaces every slot.</summary>
         public Material[] sharedMaterials
         {
@@ -102,25 +91,16 @@ namespace UnityEngine
         internal override Bounds LocalBounds() => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
     }
 
-    /// <summary>How particles are drawn.</summary>
+    /// <summary>How particles are drawn (only the mode a particle renderer starts in).</summary>
     public enum ParticleSystemRenderMode
     {
-        Billboard = 0,
-        Stretch = 1,
-        HorizontalBillboard = 2,
-        VerticalBillboard = 3,
-        Mesh = 4,
-        None = 5
+        Billboard = 0
     }
 
-    /// <summary>Which way particles face.</summary>
+    /// <summary>Which way particles face (only the alignment a particle renderer starts in).</summary>
     public enum ParticleSystemRenderSpace
     {
-        View = 0,
-        World = 1,
-        Local = 2,
-        Facing = 3,
-        Velocity = 4
+        View = 0
     }
 
     /// <summary>Draws a ParticleSystem's particles; its trails use <see cref="trailMaterial"/>.</summary>
@@ -128,19 +108,19 @@ namespace UnityEngine
     {
         public Material trailMaterial { get; set; }
 
-        public ParticleSystemRenderMode renderMode { get; set; } = ParticleSystemRenderMode.Billboard;
+        public ParticleSystemRenderMode renderMode { get; } = ParticleSystemRenderMode.Billboard;
 
-        public ParticleSystemRenderSpace alignment { get; set; } = ParticleSystemRenderSpace.View;
+        public ParticleSystemRenderSpace alignment { get; } = ParticleSystemRenderSpace.View;
 
-        public float lengthScale { get; set; } = 2f;
+        public float lengthScale { get; } = 2f;
 
-        public float velocityScale { get; set; }
+        public float velocityScale { get; }
 
-        public float minParticleSize { get; set; }
+        public float minParticleSize { get; }
 
-        public float maxParticleSize { get; set; } = 0.5f;
+        public float maxParticleSize { get; } = 0.5f;
 
-        public Mesh mesh { get; set; }
+        public Mesh mesh { get; }
     }
 
     /// <summary>Draws a trail behind a moving object.</summary>
@@ -161,15 +141,9 @@ namespace UnityEngine
     {
         private Vector3[] positions = new Vector3[2];
 
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { System.Array.Resize(ref positions, value < 0 ? 0 : value); }
-        }
+        public int positionCount => positions.Length;
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     /// <summary>World-space bounds of a local box (stand-in internal helper).</summary>

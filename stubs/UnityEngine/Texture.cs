@@ -1,6 +1,4 @@
 // Stand-in for Unity's Texture and Texture2D: a real pixel array with its size; nothing is uploaded or drawn.
-using System;
-
 namespace UnityEngine
 {
     /// <summary>Base of textures: a size.</summary>
@@ -27,17 +25,13 @@ namespace UnityEngine
         }
 
         /// <summary>The shared 4x4 white texture.</summary>
-        public static Texture2D whiteTexture => white ?? (white = new Texture2D(4, 4) { name = "UnityWhite" });
+        public static Texture2D whiteTexture => white ?? (white = new Texture2D(4, 4) { name = "white" });
 
         /// <summary>A copy of every pixel, row by row from the bottom-left.</summary>
         public Color[] GetPixels() => (Color[])pixels.Clone();
 
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != pixels.Length)
-                throw new ArgumentException("Array size must be at least width*height");
-            Array.Copy(colors, pixels, pixels.Length);
-        }
+        /// <summary>Replaces every pixel (a host drawing the picture; <paramref name="colors"/> holds width*height of them).</summary>
+        public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
 
         protected internal override Object CloneObject()
         {

@@ -1,7 +1,6 @@
-// Stand-in for Unity's UnityEngine.UI components the scripts use (Graphic, Image, Text, Button, Slider,
-// AspectRatioFitter) and UnityEngine.Events (UnityEvent, UnityAction): they keep their values; nothing is drawn.
+// Stand-in for Unity's UnityEngine.UI components the scripts use (Image, Text, Button, Slider, AspectRatioFitter)
+// and UnityEngine.Events (UnityEvent, UnityAction): they keep their values; nothing is drawn.
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -29,57 +28,33 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    /// <summary>Base of drawable UI elements: a colour.</summary>
-    public partial class Graphic : UIBehaviour
+    /// <summary>Shows a sprite in a colour.</summary>
+    public partial class Image : MonoBehaviour
     {
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
 
-    /// <summary>A graphic that masks can clip.</summary>
-    public partial class MaskableGraphic : Graphic
-    {
-    }
-
-    /// <summary>Shows a sprite.</summary>
-    public partial class Image : MaskableGraphic
-    {
-    }
-
     /// <summary>Shows a string.</summary>
-    public partial class Text : MaskableGraphic
+    public partial class Text : MonoBehaviour
     {
         public string text { get; set; } = "";
     }
 
-    /// <summary>Base of interactive controls.</summary>
-    public partial class Selectable : UIBehaviour
+    /// <summary>A clickable button: a click (a host calls <c>onClick.Invoke()</c>) runs its listeners.</summary>
+    public partial class Button : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
-    }
 
-    /// <summary>A clickable button: a click invokes <see cref="onClick"/> while it is interactable and active.</summary>
-    public partial class Button : Selectable, IPointerClickHandler
-    {
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (interactable && isActiveAndEnabled) onClick.Invoke();
-        }
-
-        /// <summary>The event a click raises.</summary>
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+        public UnityEvent onClick { get; private set; } = new UnityEvent();
 
         protected internal override void OnCloned(Component original)
         {
-            onClick = new ButtonClickedEvent();
+            onClick = new UnityEvent();
         }
     }
 
     /// <summary>A slider whose value stays in its 0..1 range.</summary>
-    public partial class Slider : Selectable
+    public partial class Slider : MonoBehaviour
     {
         private float current;
 
@@ -91,7 +66,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Keeps a RectTransform at an aspect ratio.</summary>
-    public partial class AspectRatioFitter : UIBehaviour
+    public partial class AspectRatioFitter : MonoBehaviour
     {
     }
 }
