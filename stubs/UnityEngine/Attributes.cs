@@ -1,49 +1,30 @@
-// Stand-in for Unity's script attributes: Header, Tooltip, SerializeField, RequireComponent, ExecuteInEditMode,
-// ExecuteAlways. Inspector-only ones carry their values; RequireComponent is honoured by AddComponent.
+// Stand-in for Unity's script attributes: Header, Tooltip, RequireComponent, ExecuteInEditMode, ExecuteAlways.
+// Inspector-only ones take their text and keep nothing; RequireComponent is honoured by AddComponent.
 using System;
 
 namespace UnityEngine
 {
     /// <summary>Inspector header above a field.</summary>
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     /// <summary>Inspector tooltip of a field.</summary>
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
-    /// <summary>Serializes a non-public field (Instantiate copies it).</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
-    /// <summary>AddComponent adds the named components first when they are missing.</summary>
+    /// <summary>AddComponent adds the named component first when it is missing.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
+        internal readonly Type Required;
 
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
+        public RequireComponent(Type required) { Required = required; }
     }
 
     /// <summary>Runs the script in edit mode too (no effect in the stand-in, which is always playing).</summary>

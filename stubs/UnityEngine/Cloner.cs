@@ -8,18 +8,17 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// Copies a hierarchy for <see cref="Object.Instantiate(Object)"/>. Engine components (this assembly's types) are copied
-    /// member-wise. Script components are made new (so their field initializers run) and get their serialized fields
-    /// (public or [SerializeField], not [NonSerialized]) copied, [Serializable] classes one level deep per field.
-    /// Arrays and lists are copied; references to objects in the copied hierarchy point at the copies.
+    /// Copies a hierarchy for <see cref="Object.Instantiate"/>. Engine components (this assembly's types) are copied
+    /// member-wise. Script components are made new (so their field initializers run) and get their public fields copied,
+    /// [Serializable] classes (such as MonoReference's entries) one level deep. Arrays and lists are copied; references to
+    /// objects in the copied hierarchy point at the copies.
     /// </summary>
     internal static class Cloner
     {
         private const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        private const int MaxDepth = 10;
 
-        /// <summary>Clones <paramref name="source"/>'s hierarchy; returns original -> copy for every GameObject and component.</summary>
-        internal static Dictionary<Object, Object> Clone(GameObject source, Transform parent)
+        /// <summary>Clones <paramref name="source"/>'s hierarchy under <paramref name="parent"/>; returns the copy.</summary>
+        internal static GameObject Clone(GameObject source, Transform parent)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<(Component original, Component copy)> components = new List<(Component, Component)>();
@@ -32,20 +31,12 @@ namespace UnityEngine
                 CopyFields(original, copy, map);
             }
 
-            // Place the copy: under the parent with the original's local values, else at the original's world place.
+            // The copy keeps the original's local values under the parent.
             Transform rt = root.transform;
-            bool toAsset = parent != null && parent.gameObject.IsAsset;
-            if (parent != null) rt.AttachTo(parent);
-            if (parent == null)
-            {
-                rt.position = source.transform.position;
-                rt.rotation = source.transform.rotation;
-            }
+            rt.AttachTo(parent);
 
             foreach ((Component original, Component copy) in components) copy.OnCloned(original);
 
-            if (toAsset) return map;
-            root.SceneValue = parent != null ? parent.root.gameObject.SceneValue : SceneManagement.SceneManager.GetActiveScene();
             List<GameObject> all = rt.SelfAndDescendants();
             foreach (GameObject go in all) go.EnterScene();
             foreach (GameObject go in all)
@@ -56,7 +47,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && Object.IsAlive(mb)) mb.Activate();
                 }
             }
-            return map;
+            return root;
         }
 
         private static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map,
@@ -106,11 +97,11 @@ namespace UnityEngine
                 {
                     if (engineType)
                     {
-                        f.SetValue(copy, CopyValue(f.GetValue(original), map, 0, false));
+                        f.SetValue(copy, CopyValue(f.GetValue(original), map, false));
                     }
                     else if (IsSerialized(f))
                     {
-                        f.SetValue(copy, CopyValue(f.GetValue(original), map, 0, true));
+                        f.SetValue(copy, CopyValue(f.GetValue(original), map, true));
                     }
                 }
             }
@@ -121,8 +112,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) return false;
+            if (f.IsInitOnly || !f.IsPublic) return false;
             return IsSerializableType(f.FieldType);
         }
 
@@ -136,7 +126,8 @@ namespace UnityEngine
             return type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType;
         }
 
-        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth, bool deep)
+        /// <summary>Copies a field's value; with <paramref name="deep"/> a [Serializable] class gets its own copy.</summary>
+        private static object CopyValue(object value, Dictionary<Object, Object> map, bool deep)
         {
             switch (value)
             {
@@ -148,28 +139,24 @@ namespace UnityEngine
                     return value;
                 case Array array when array.Rank == 1:
                     Array arrayCopy = (Array)array.Clone();
-                    for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(CopyValue(array.GetValue(i), map, depth + 1, deep), i);
+                    for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(CopyValue(array.GetValue(i), map, deep), i);
                     return arrayCopy;
                 case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     IList listCopy = (IList)Activator.CreateInstance(value.GetType(), list.Count);
-                    foreach (object item in list) listCopy.Add(CopyValue(item, map, depth + 1, deep));
+                    foreach (object item in list) listCopy.Add(CopyValue(item, map, deep));
                     return listCopy;
             }
             Type type = value.GetType();
-            if (!deep || type.IsPrimitive || type.IsEnum || depth >= MaxDepth || type.Assembly == typeof(Object).Assembly) return value;
+            if (!deep || type.IsPrimitive || type.IsEnum || type.Assembly == typeof(Object).Assembly) return value;
             if (!IsSerializableType(type)) return value;
-            // A [Serializable] class or struct of the scripts: copy its serialized fields.
-            object copy = type.IsValueType ? value : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
-            if (!type.IsValueType && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-            {
-                copy = Activator.CreateInstance(type, true);
-            }
+            // A [Serializable] class or struct of the scripts: copy its public fields, one level deep.
+            object copy = Activator.CreateInstance(type, true);
             for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(InstanceFields))
                 {
                     if (!IsSerialized(f)) continue;
-                    f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1, true));
+                    f.SetValue(copy, CopyValue(f.GetValue(value), map, false));
                 }
             }
             return copy;

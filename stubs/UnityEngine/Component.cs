@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component and Behaviour: a part attached to a GameObject, and one that can be enabled.
-using System;
-
 namespace UnityEngine
 {
     /// <summary>Base of everything attached to a GameObject (stand-in for UnityEngine.Component).</summary>
@@ -27,21 +25,11 @@ namespace UnityEngine
             set { if (owner != null) owner.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public bool CompareTag(string tag) => owner.CompareTag(tag);
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
     }

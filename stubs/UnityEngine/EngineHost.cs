@@ -22,7 +22,7 @@ namespace UnityEngine
         private static MainThreadContext mainThreadContext = new MainThreadContext();
         private static SynchronizationContext gameContext = mainThreadContext;
 
-        /// <summary>Raised each frame after Update and coroutines, before LateUpdate (DOTween's stand-in ticks here).</summary>
+        /// <summary>Raised each frame after Update and coroutines, before LateUpdate (physics triggers and finished async operations are handled here).</summary>
         public static event Action FrameUpdated;
 
         /// <summary>Raised by <see cref="Reset"/> after every object is destroyed, so other stand-ins can drop their state.</summary>
@@ -69,8 +69,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: destroys objects left from between frames, advances time, Start for new behaviours, FixedUpdate for every
-        /// Time.fixedDeltaTime step the frame covers (and WaitForFixedUpdate), Update, coroutines,
-        /// <see cref="FrameUpdated"/>, LateUpdate, WaitForEndOfFrame, then the frame's Destroy calls.
+        /// Time.fixedDeltaTime step the frame covers, Update, coroutines, <see cref="FrameUpdated"/>, LateUpdate, then the
+        /// frame's Destroy calls.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
@@ -100,7 +100,6 @@ namespace UnityEngine
                 {
                     if (mb.Started && mb.IsRunnable) mb.CallMessage("FixedUpdate");
                 }
-                RunCoroutines(Coroutine.WaitKind.FixedUpdate);
             }
             Time.EndFixedSteps();
             RunStarts();
@@ -108,14 +107,13 @@ namespace UnityEngine
             {
                 if (mb.Started && mb.IsRunnable) mb.CallMessage("Update");
             }
-            RunCoroutines(Coroutine.WaitKind.NextFrame);
+            RunCoroutines();
             mainThreadContext.RunPending();
             FrameUpdated?.Invoke();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.Started && mb.IsRunnable) mb.CallMessage("LateUpdate");
             }
-            RunCoroutines(Coroutine.WaitKind.EndOfFrame);
             ProcessDestroys();
         }
 
@@ -131,11 +129,11 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(Coroutine.WaitKind phase)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.Ready(phase)) co.Advance();
+                if (co.Ready) co.Advance();
             }
             coroutines.RemoveAll(c => c.Done);
         }
@@ -219,11 +217,6 @@ namespace UnityEngine
             }
             else if (target is Component component)
             {
-                if (component is Transform)
-                {
-                    Debug.LogError("Can't destroy Transform component of '" + component.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
-                    return;
-                }
                 if (component is MonoBehaviour mb)
                 {
                     if (!component.gameObject.IsAsset) mb.SendDestroy();

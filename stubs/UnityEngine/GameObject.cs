@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject: components, activity, tag, layer, scene membership and GameObject.Find.
+// Stand-in for Unity's GameObject: components, activity, tag, layer and GameObject.Find.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -15,46 +15,37 @@ namespace UnityEngine
         internal readonly List<Component> ComponentList = new List<Component>();
 
         private bool activeSelfValue = true;
-        private string tagValue = "Untagged";
-        private int layerValue;
         private Transform transformValue;
 
         /// <summary>True for a prefab asset (not in the scene, no messages) (stand-in internal state).</summary>
         internal bool IsAsset;
 
-        /// <summary>The scene of this object's root.</summary>
+        /// <summary>The scene of this object's root; the Transform stand-in sets it on re-parenting, nothing reads it.</summary>
         internal Scene SceneValue;
 
-        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name) : this(name, false, Type.EmptyTypes) { }
+        /// <summary>Scene set-up for the host or a test: the object with these components (a RectTransform replaces the Transform).</summary>
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
 
-        public GameObject(string name, params Type[] components) : this(name, false, components) { }
-
-        private GameObject(string name, bool asAsset, Type[] components)
+        private GameObject(string name, bool asAsset)
         {
             this.name = name;
             IsAsset = asAsset;
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            transformValue = rect ? new RectTransform() : new Transform();
+            transformValue = new Transform();
             transformValue.Attach(this);
             ComponentList.Add(transformValue);
-            if (!asAsset)
-            {
-                SceneValue = SceneManager.GetActiveScene();
-                EngineHost.RegisterObject(this);
-            }
-            foreach (Type t in components)
-            {
-                if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-            }
+            if (!asAsset) EngineHost.RegisterObject(this);
         }
 
         /// <summary>
         /// Stand-in hook for AssetBundle: a prefab asset GameObject, not in the scene and sent no messages.
-        /// Children parented under it become assets too; <see cref="Object.Instantiate(Object)"/> makes scene copies.
+        /// Children parented under it become assets too; <see cref="Object.Instantiate"/> makes scene copies.
         /// </summary>
-        internal static GameObject CreateAsset(string name) => new GameObject(name, true, Type.EmptyTypes);
+        internal static GameObject CreateAsset(string name) => new GameObject(name, true);
 
         /// <summary>Stand-in hook: turns this object and its children into prefab assets (out of the scene).</summary>
         internal void MarkAsAsset()
@@ -74,8 +65,8 @@ namespace UnityEngine
         /// <summary>Copies name-independent settings (tag, layer, activeSelf) for Instantiate (stand-in internal).</summary>
         internal void CopySettingsFrom(GameObject source)
         {
-            tagValue = source.tagValue;
-            layerValue = source.layerValue;
+            tag = source.tag;
+            layer = source.layer;
             activeSelfValue = source.activeSelfValue;
         }
 
@@ -91,8 +82,6 @@ namespace UnityEngine
         }
 
         public Transform transform => transformValue;
-
-        public GameObject gameObject => this;
 
         /// <summary>Replaces the Transform with another kind (used when cloning a RectTransform).</summary>
         internal void SetTransform(Transform t)
@@ -121,40 +110,18 @@ namespace UnityEngine
             EngineHost.ChangeActivity(this, () => activeSelfValue = value);
         }
 
-        public string tag
-        {
-            get { return tagValue; }
-            set { tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-        }
+        /// <summary>Set by the host or a test when it builds the scene; the scripts only compare it.</summary>
+        public string tag { get; set; }
 
-        public bool CompareTag(string tag) => tagValue == tag;
+        public bool CompareTag(string tag) => this.tag == tag;
 
-        public int layer
-        {
-            get { return layerValue; }
-            set
-            {
-                if (value < 0 || value > 31)
-                {
-                    Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]");
-                    return;
-                }
-                layerValue = value;
-            }
-        }
-
-        /// <summary>Moves this root object (and so its children) to another scene.</summary>
-        internal void MoveToScene(Scene target) => SceneValue = target;
+        public int layer { get; set; }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         /// <summary>Adds a component (and the ones its [RequireComponent] names first); Awake/OnEnable if the object is active.</summary>
-        public Component AddComponent(Type componentType)
+        private Component AddComponent(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                throw new ArgumentException("AddComponent asking for invalid type " + componentType);
-            }
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 // A GameObject has one Transform: asking for a RectTransform turns the Transform into one, as in Unity.
@@ -163,10 +130,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (needed != null && GetComponent(needed) == null && !needed.IsAbstract) AddComponent(needed);
-                }
+                Type needed = require.Required;
+                if (GetComponent(needed) == null) AddComponent(needed);
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.Attach(this);
@@ -189,7 +154,8 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
+        /// <summary>The first component of the type (stand-in internal use: AssetBundle, RequireComponent).</summary>
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in ComponentList)
             {
@@ -198,14 +164,12 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        /// <summary>Depth first over this object and its children; only active objects unless asked.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
+        /// <summary>Depth first over this object and its active children.</summary>
+        public T GetComponentInChildren<T>()
         {
             foreach (GameObject go in transform.SelfAndDescendants())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy) continue;
                 T t = go.GetComponent<T>();
                 if (t != null) return t;
             }
@@ -226,23 +190,12 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        /// <summary>
-        /// Finds an active scene object by name, or by path "a/b/c" (a leading "/" means "a" is a root).
-        /// </summary>
+        /// <summary>The first active scene object of that name.</summary>
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool rooted = name[0] == '/';
-            string path = rooted ? name.Substring(1) : name;
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
             foreach (GameObject go in EngineHost.SceneObjects)
             {
-                if (go.name != first || !go.activeInHierarchy) continue;
-                if (rooted && go.transform.parent != null) continue;
-                if (slash < 0) return go;
-                Transform found = go.transform.Find(path.Substring(slash + 1));
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+                if (go.name == name && go.activeInHierarchy) return go;
             }
             return null;
         }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's Input: the mouse position, buttons pressed this frame and axis values, set by the host
-// or a test (no devices are read).
+// Stand-in for Unity's Input: buttons pressed this frame and axis values, set by the host or a test (no devices
+// are read), and a mouse position that stays at zero.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,11 +17,11 @@ namespace UnityEngine
             {
                 axes.Clear();
                 buttonsDown.Clear();
-                mousePosition = Vector3.zero;
             };
         }
 
-        public static Vector3 mousePosition { get; set; }
+        /// <summary>The host moves no pointer: always zero.</summary>
+        public static Vector3 mousePosition => Vector3.zero;
 
         /// <summary>The axis value last set with <see cref="SetAxis"/> (0 when never set).</summary>
         public static float GetAxis(string axisName)

@@ -105,7 +105,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException ?? e, this);
+                Debug.LogException(e.InnerException ?? e);
             }
         }
 
@@ -145,12 +145,6 @@ namespace UnityEngine
         /// <summary>Starts a coroutine; it runs now up to its first yield.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
-            if (!gameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
-            }
             Coroutine co = new Coroutine(this, routine);
             Coroutines.Add(co);
             EngineHost.AddCoroutine(co);

@@ -57,65 +57,25 @@ namespace UnityEngine
 
         public override int GetHashCode() => instanceId;
 
-        public override string ToString() => name + " (" + GetType().FullName + ")";
-
         /// <summary>
-        /// Copy used by <see cref="Instantiate(Object)"/> for objects that are neither GameObjects nor components
-        /// (materials, meshes, clips...): a member-wise copy with its own identity. Override for a deeper copy.
+        /// Copy hook kept for the Material and Texture2D stand-ins' overrides: a member-wise copy with its own identity.
         /// </summary>
         protected internal virtual Object CloneObject()
         {
             return MemberwiseCopy();
         }
 
-        /// <summary>Gives a member-wise clone its own identity (stand-in internal).</summary>
-        internal void TakeNewIdentity()
-        {
-            instanceId = NewInstanceId();
-            IsDestroyed = false;
-        }
-
         /// <summary>A member-wise copy with its own identity (stand-in internal).</summary>
         internal Object MemberwiseCopy()
         {
             Object copy = (Object)MemberwiseClone();
-            copy.TakeNewIdentity();
+            copy.instanceId = NewInstanceId();
+            copy.IsDestroyed = false;
             return copy;
         }
 
-        /// <summary>Copies an object: a GameObject (or a component's GameObject) with its children and components.</summary>
-        public static Object Instantiate(Object original) => Instantiate(original, null);
-
-        /// <summary>Copies under a parent (local position, rotation and scale as the original's), or at the original's world place.</summary>
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            CheckOriginal(original);
-            GameObject source = SourceObject(original);
-            if (source == null)
-            {
-                Object copy = original.CloneObject();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-            Dictionary<Object, Object> map = Cloner.Clone(source, parent);
-            return map[original];
-        }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        private static void CheckOriginal(Object original)
-        {
-            if (!IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-        }
-
-        private static GameObject SourceObject(Object original)
-        {
-            if (original is GameObject go) return go;
-            if (original is Component c) return c.gameObject;
-            return null;
-        }
+        /// <summary>Copies a GameObject with its children and components under a parent, keeping the original's local position, rotation and scale.</summary>
+        public static GameObject Instantiate(GameObject original, Transform parent) => Cloner.Clone(original, parent);
 
         /// <summary>Destroys the object at the end of the current frame.</summary>
         public static void Destroy(Object obj)
@@ -134,15 +94,8 @@ namespace UnityEngine
             EngineHost.DestroyNow(obj);
         }
 
-        /// <summary>Moves the object's root into the DontDestroyOnLoad scene.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = SourceObject(target);
-            if (go == null) return;
-            Transform root = go.transform.root;
-            if (root.gameObject.IsAsset) return;
-            root.gameObject.MoveToScene(SceneManagement.Scene.DontDestroyOnLoadScene);
-        }
+        /// <summary>Keeps the object over scene loads; the stand-in loads no scenes, so there is nothing to do.</summary>
+        public static void DontDestroyOnLoad(Object target) { }
 
         /// <summary>Every live, active scene object (or component on one) of the type.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -37,8 +37,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
 
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Values.TryGetValue(key, out string s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
+        public static int GetInt(string key) =>
+            Values.TryGetValue(key, out string s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : 0;
 
         public static void Save()
         {

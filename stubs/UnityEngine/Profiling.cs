@@ -1,17 +1,12 @@
-// Stand-in for Unity's UnityEngine.Profiling CustomSampler: a named sampler (there is no profiler to report to).
+// Stand-in for Unity's UnityEngine.Profiling CustomSampler: a sampler that keeps nothing (there is no profiler to report to).
 namespace UnityEngine.Profiling
 {
-    /// <summary>A named profiler sample.</summary>
+    /// <summary>A profiler sample.</summary>
     public partial class CustomSampler
     {
-        private CustomSampler(string name)
-        {
-            this.name = name;
-        }
+        private CustomSampler() { }
 
-        public string name { get; }
-
-        /// <summary>A sampler of that name.</summary>
-        public static CustomSampler Create(string name, bool collectGpuData = false) => new CustomSampler(name);
+        /// <summary>A sampler for that name.</summary>
+        public static CustomSampler Create(string name, bool collectGpuData) => new CustomSampler();
     }
 }

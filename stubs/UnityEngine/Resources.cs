@@ -13,10 +13,6 @@ namespace UnityEngine
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) != typeof(TextAsset))
-            {
-                return null;
-            }
             foreach (string root in new[] { Application.dataPath, AppContext.BaseDirectory })
             {
                 string folder = Path.Combine(root, "Resources", Path.GetDirectoryName(path) ?? "");

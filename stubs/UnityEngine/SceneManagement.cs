@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.SceneManagement: the active scene and the DontDestroyOnLoad scene.
+// Stand-in for Unity's UnityEngine.SceneManagement: the active scene.
 namespace UnityEngine.SceneManagement
 {
     /// <summary>A scene handle (stand-in for UnityEngine.SceneManagement.Scene).</summary>
@@ -10,9 +10,6 @@ namespace UnityEngine.SceneManagement
         {
             sceneName = name;
         }
-
-        /// <summary>The scene objects moved by Object.DontDestroyOnLoad live in.</summary>
-        internal static Scene DontDestroyOnLoadScene => new Scene("DontDestroyOnLoad");
 
         public string name => sceneName;
     }

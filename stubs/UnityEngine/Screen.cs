@@ -6,18 +6,12 @@ namespace UnityEngine
     {
         public uint numerator;
         public uint denominator;
-
-        public double value => denominator == 0 ? 0.0 : (double)numerator / denominator;
     }
 
     /// <summary>A display mode (stand-in for UnityEngine.Resolution).</summary>
     public struct Resolution
     {
-        public int width;
-        public int height;
         public RefreshRate refreshRateRatio;
-
-        public override string ToString() => width + " x " + height + " @ " + refreshRateRatio.value + "Hz";
     }
 
     /// <summary>Screen settings (stand-in for UnityEngine.Screen); the stand-in's display is 1920x1080 at 60 Hz.</summary>
@@ -28,7 +22,7 @@ namespace UnityEngine
         public static int height => 1080;
 
         public static Resolution currentResolution =>
-            new Resolution { width = width, height = height, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
+            new Resolution { refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
 
         public static int sleepTimeout { get; set; } = -2;
 

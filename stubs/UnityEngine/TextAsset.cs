@@ -1,4 +1,4 @@
-// Stand-in for Unity's TextAsset: a named block of bytes readable as UTF-8 text.
+// Stand-in for Unity's TextAsset: a block of bytes readable as UTF-8 text.
 using System.Text;
 
 namespace UnityEngine
@@ -8,27 +8,14 @@ namespace UnityEngine
     {
         private readonly byte[] content;
 
-        public TextAsset(string text)
-        {
-            content = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         public TextAsset(byte[] bytes)
         {
-            content = bytes ?? new byte[0];
+            content = bytes;
         }
 
-        /// <summary>A copy of the raw bytes.</summary>
-        public byte[] bytes => (byte[])content.Clone();
+        public byte[] bytes => content;
 
-        /// <summary>The bytes as UTF-8 text (a leading byte-order mark dropped).</summary>
-        public string text
-        {
-            get
-            {
-                string s = Encoding.UTF8.GetString(content);
-                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-            }
-        }
+        /// <summary>The bytes as UTF-8 text.</summary>
+        public string text => Encoding.UTF8.GetString(content);
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public static float unscaledTime { get; private set; }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
 
         public static int frameCount { get; private set; }
 
@@ -38,7 +38,7 @@ namespace UnityEngine
         /// <summary>Enters the next FixedUpdate step if the frame's time reaches it.</summary>
         internal static bool NextFixedStep()
         {
-            if (fixedDeltaTime <= 0f || fixedTimeValue + fixedDeltaTime > frameTime + 1E-5f) return false;
+            if (fixedTimeValue + fixedDeltaTime > frameTime + 1E-5f) return false;
             fixedTimeValue += fixedDeltaTime;
             inFixedStep = true;
             return true;
@@ -54,7 +54,6 @@ namespace UnityEngine
             inFixedStep = false;
             unscaledTime = 0f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
         }
     }
 }
