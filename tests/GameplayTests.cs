@@ -482,7 +482,7 @@ namespace Tests
 			storm.AddComponent<MeteorStormRandomizer>().minMeteors = 4;
 			storm.SetActive(true);
 			Frames(0.02f);
-			List<Transform> shown = storm.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+			List<Transform> shown = Enumerable.Range(0, storm.transform.childCount).Select(storm.transform.GetChild).Where(t => t.gameObject.activeSelf).ToList();
 			Assert.InRange(shown.Count, 4, 6);
 			Assert.All(shown, t => Assert.True(new Vector2(t.localPosition.x, t.localPosition.z).magnitude <= 5f && t.localPosition.y == 7));
 		}

@@ -201,9 +201,16 @@ namespace Tests
 		[Fact]
 		public void NamesLayersAndLookups()
 		{
-			Assert.Equal(8, LayerNames.GetLayerInt("Ground"));
+			// The lookups find each layer of the settings file the build ships at its index.
+			Dictionary<string, int> shipped = new Dictionary<string, int>();
+			foreach (string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Layers.txt")))
+			{
+				string[] layer = line.Split(' ', 2);
+				shipped[layer[1]] = int.Parse(layer[0]);
+				Assert.Equal(shipped[layer[1]], LayerNames.GetLayerInt(layer[1]));
+			}
+			Assert.Equal(shipped["长驻游戏单位"], LayerNames.ChangJingGameUnitLayer);
 			Assert.Equal(-1, LayerNames.GetLayerInt("NoSuchLayer"));
-			Assert.Equal(9, LayerNames.ChangJingGameUnitLayer);
 			Assert.True(Extension.IsTexture(".png"));
 			Assert.False(Extension.IsTexture(".Png"));
 

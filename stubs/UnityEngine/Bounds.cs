@@ -5,29 +5,21 @@ namespace UnityEngine
 {
     /// <summary>An axis-aligned box given by center and extents (stand-in for UnityEngine.Bounds).</summary>
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
-        private Vector3 m_Center;
-        private Vector3 m_Extents;
+        private Vector3 center;
+        private Vector3 extents;
 
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max)
+        private void SetMinMax(Vector3 min, Vector3 max)
         {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+            extents = (max - min) * 0.5f;
+            center = min + extents;
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
@@ -39,7 +31,7 @@ namespace UnityEngine
         }
 
         /// <summary>Grows the size by <paramref name="amount"/> along each axis (each side by half).</summary>
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
+        public void Expand(float amount) => extents += new Vector3(amount, amount, amount) * 0.5f;
 
         public bool Intersects(Bounds bounds)
         {
@@ -47,13 +39,7 @@ namespace UnityEngine
             return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
         }
 
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
-
-        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+        /// <summary>The box for logs: its center and size.</summary>
+        public override string ToString() => "center " + center + ", size " + size;
     }
 }

@@ -7,25 +7,16 @@ namespace UnityEngine
     [Serializable]
     public struct Plane
     {
-        private Vector3 m_Normal;
-        private float m_Distance;
+        private Vector3 normal;
+        private float distance;
 
         public Plane(Vector3 inNormal, Vector3 inPoint)
         {
-            m_Normal = inNormal.normalized;
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
+            normal = inNormal.normalized;
+            distance = -Vector3.Dot(normal, inPoint);
         }
-
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = d;
-        }
-
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
 
         /// <summary>Signed distance: positive on the side the normal points to.</summary>
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
+        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Random: a seeded pseudo-random source.
+// Stand-in for Unity's Random: numbers from one shared System.Random, different on each run.
 using System;
 
 namespace UnityEngine

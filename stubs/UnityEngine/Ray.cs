@@ -7,14 +7,9 @@ namespace UnityEngine
     [Serializable]
     public struct Ray
     {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 }

@@ -17,12 +17,6 @@ namespace UnityEngine
             set { localPosition = value; }
         }
 
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
         /// <summary>The rectangle in local space: size sizeDelta, placed by the pivot.</summary>
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }

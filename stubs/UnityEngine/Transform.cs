@@ -1,13 +1,11 @@
 // Stand-in for Unity's Transform: the hierarchy (parent, children, Find by path) and local/world position,
 // rotation and scale.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>Position, rotation, scale and place in the hierarchy of a GameObject (stand-in for UnityEngine.Transform).</summary>
-    public partial class Transform : Component, IEnumerable
+    public partial class Transform : Component
     {
         private Transform parentValue;
         internal List<Transform> Children = new List<Transform>();
@@ -17,11 +15,7 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent
-        {
-            get { return parentValue; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => parentValue;
 
         public Transform root
         {
@@ -37,22 +31,12 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => Children[index];
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-            {
-                if (t == parent) return true;
-            }
-            return false;
-        }
-
         public void SetParent(Transform p) => SetParent(p, true);
 
         /// <summary>Re-parents; with <paramref name="worldPositionStays"/> the world position, rotation and scale are kept.</summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentValue) return;
-            if (p != null && p.IsChildOf(this)) throw new InvalidOperationException("Cannot make a transform a child of itself or its descendants.");
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
@@ -108,11 +92,9 @@ namespace UnityEngine
         /// <summary>Finds a descendant by path "a/b/c", each part naming a direct child.</summary>
         public Transform Find(string n)
         {
-            if (n == null) throw new ArgumentNullException(nameof(n));
             Transform current = this;
             foreach (string part in n.Split('/'))
             {
-                if (part.Length == 0) continue;
                 Transform next = null;
                 foreach (Transform child in current.Children)
                 {
@@ -137,8 +119,6 @@ namespace UnityEngine
             result.Add(t.gameObject);
             foreach (Transform child in t.Children) Collect(child, result);
         }
-
-        public IEnumerator GetEnumerator() => Children.ToArray().GetEnumerator();
 
         public Vector3 localPosition
         {
@@ -185,20 +165,7 @@ namespace UnityEngine
         /// <summary>World scale as the product of the local scales (rotation's skew is not kept).</summary>
         public Vector3 lossyScale => parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue);
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(localPositionValue, localRotationValue, localScaleValue);
-                return parentValue == null ? local : parentValue.localToWorldMatrix * local;
-            }
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
         /// <summary>Local point to world point.</summary>
         public Vector3 TransformPoint(Vector3 p)
@@ -215,19 +182,14 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScaleValue.x), Div(v.y, localScaleValue.y), Div(v.z, localScaleValue.z));
         }
 
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        /// <summary>Turns forward toward <paramref name="worldPosition"/>, keeping up as close to world up as it can.</summary>
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(dir, worldUp);
+            if (dir.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(dir);
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotationValue * q;
-            else rotation = q * rotation;
-        }
+        /// <summary>Turns by <paramref name="eulers"/> degrees in the transform's own space (the only space callers use).</summary>
+        public void Rotate(Vector3 eulers, Space relativeTo) => localRotation = localRotationValue * Quaternion.Euler(eulers);
     }
 }

@@ -1,12 +1,13 @@
 // Stand-in for Unity's Vector2: a real 2D vector value type.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
+    // Callers compare with == and != only, so Equals and GetHashCode keep their defaults.
+#pragma warning disable CS0660, CS0661
     /// <summary>A 2D vector or point (stand-in for UnityEngine.Vector2).</summary>
     [Serializable]
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -17,31 +18,22 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1f, 1f);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public float sqrMagnitude => x * x + y * y;
 
+        /// <summary>This vector scaled to length 1; a (near) zero vector gives zero.</summary>
         public Vector2 normalized
         {
             get
             {
-                float mag = magnitude;
-                return mag > 1E-05f ? this / mag : zero;
+                float length = magnitude;
+                return length > 1E-05f ? new Vector2(x / length, y / length) : zero;
             }
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+
+        /// <summary>Equal when the two points lie within 1e-5 of each other.</summary>
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1E-05f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-
-        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object other) => other is Vector2 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-
-        public override string ToString() =>
-            "(" + x.ToString("F2", CultureInfo.InvariantCulture) + ", " + y.ToString("F2", CultureInfo.InvariantCulture) + ")";
     }
 }

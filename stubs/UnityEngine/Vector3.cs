@@ -1,19 +1,19 @@
 // Stand-in for Unity's Vector3: a real 3D vector value type with Unity's operators and helpers.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
+    // Callers compare with == and != only, so Equals and GetHashCode keep their defaults.
+#pragma warning disable CS0660, CS0661
     /// <summary>A 3D vector or point (stand-in for UnityEngine.Vector3).</summary>
     [Serializable]
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x;
         public float y;
         public float z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
@@ -22,21 +22,20 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
 
-        public float this[int index]
-        {
-            get { switch (index) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-            set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-        }
+        /// <summary>The component on axis 0 (x), 1 (y) or 2 (z).</summary>
+        public float this[int axis] => axis == 0 ? x : axis == 1 ? y : z;
 
-        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        private float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
 
-        public Vector3 normalized => Normalize(this);
-
-        public static Vector3 Normalize(Vector3 value)
+        /// <summary>This vector scaled to length 1; a (near) zero vector gives zero.</summary>
+        public Vector3 normalized
         {
-            float mag = value.magnitude;
-            return mag > 1E-05f ? value / mag : zero;
+            get
+            {
+                float length = magnitude;
+                return length > 1E-05f ? this / length : zero;
+            }
         }
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -94,21 +93,14 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
-        /// <summary>Approximate equality, as Unity's (squared distance below 1e-10).</summary>
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        /// <summary>Equal when the two points lie within 1e-5 of each other.</summary>
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1E-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
-        public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        public override bool Equals(object other) => other is Vector3 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-
-        public override string ToString() => ToString("F2");
-
-        public string ToString(string format) =>
-            "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " +
-            z.ToString(format, CultureInfo.InvariantCulture) + ")";
+        /// <summary>The components for logs, e.g. "(1, 2.5, 0)".</summary>
+        public override string ToString() => FormattableString.Invariant($"({x}, {y}, {z})");
     }
 }
