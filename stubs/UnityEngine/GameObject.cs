@@ -1,7 +1,6 @@
 // Stand-in for Unity's GameObject: components, activity, tag, layer and GameObject.Find.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -19,9 +18,6 @@ namespace UnityEngine
 
         /// <summary>True for a prefab asset (not in the scene, no messages) (stand-in internal state).</summary>
         internal bool IsAsset;
-
-        /// <summary>The scene of this object's root; the Transform stand-in sets it on re-parenting, nothing reads it.</summary>
-        internal Scene SceneValue;
 
         public GameObject(string name) : this(name, false) { }
 

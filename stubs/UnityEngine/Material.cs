@@ -77,13 +77,6 @@ namespace UnityEngine
             return new Vector2(st.z, st.w);
         }
 
-        protected internal override Object CloneObject()
-        {
-            Material copy = (Material)base.CloneObject();
-            copy.CopyFrom(this);
-            return copy;
-        }
-
         private void CopyFrom(Material source)
         {
             values = new Dictionary<string, object>(source.values);

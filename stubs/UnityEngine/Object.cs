@@ -57,14 +57,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => instanceId;
 
-        /// <summary>
-        /// Copy hook kept for the Material and Texture2D stand-ins' overrides: a member-wise copy with its own identity.
-        /// </summary>
-        protected internal virtual Object CloneObject()
-        {
-            return MemberwiseCopy();
-        }
-
         /// <summary>A member-wise copy with its own identity (stand-in internal).</summary>
         internal Object MemberwiseCopy()
         {

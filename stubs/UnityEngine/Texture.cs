@@ -32,12 +32,5 @@ namespace UnityEngine
 
         /// <summary>Replaces every pixel (a host drawing the picture; <paramref name="colors"/> holds width*height of them).</summary>
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
-
-        protected internal override Object CloneObject()
-        {
-            Texture2D copy = (Texture2D)base.CloneObject();
-            copy.pixels = (Color[])pixels.Clone();
-            return copy;
-        }
     }
 }

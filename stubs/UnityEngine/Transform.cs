@@ -47,8 +47,7 @@ namespace UnityEngine
                 if (p != null)
                 {
                     p.Children.Add(this);
-                    // A child takes its root's scene; under a prefab asset it becomes an asset.
-                    gameObject.SceneValue = p.root.gameObject.SceneValue;
+                    // Under a prefab asset a child becomes an asset.
                     if (p.gameObject.IsAsset && !gameObject.IsAsset) gameObject.MarkAsAsset();
                 }
             });
