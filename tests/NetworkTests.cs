@@ -60,7 +60,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_Sent_messages_come_back_to_the_hotfix_callback_and_to_the_registered_handler()
+		public void J14_SentMessagesComeBackToTheHotfixCallbackAndToTheRegisteredHandler()
 		{
 			Session session = this.Connect();
 			List<string> hotfix = new List<string>();
@@ -83,7 +83,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_An_unbound_opcode_sets_error_100005_and_removes_the_session()
+		public void J14_AnUnboundOpcodeSetsError100005AndRemovesTheSession()
 		{
 			Session session = this.Connect();
 			session.Send(1500, new StringValue { Value = "x" });
@@ -92,7 +92,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_A_stopped_server_raises_ErrorCallback_and_removes_the_session()
+		public void J14_AStoppedServerRaisesErrorCallbackAndRemovesTheSession()
 		{
 			Session session = this.Connect();
 			List<int> errors = new List<int>();
@@ -106,7 +106,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Decoding_gives_each_message_its_own_fields_though_the_prototype_is_shared()
+		public void DecodingGivesEachMessageItsOwnFieldsThoughThePrototypeIsShared()
 		{
 			Session session = this.Connect();
 			OpcodeTypeComponent.Instance.BindMessageResponse<ListValue>(1002);
@@ -123,7 +123,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_Opcode_table_keeps_the_first_binding_and_looks_up_both_ways()
+		public void J15_OpcodeTableKeepsTheFirstBindingAndLooksUpBothWays()
 		{
 			OpcodeTypeComponent table = OpcodeTypeComponent.Instance;
 			table.BindMessageRequest<StringValue>(3001);
@@ -139,7 +139,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_A_second_handler_for_an_opcode_replaces_the_first()
+		public void J15_ASecondHandlerForAnOpcodeReplacesTheFirst()
 		{
 			MessageDispatherComponent dispatcher = Game.Scene.GetComponent<MessageDispatherComponent>();
 			List<string> calls = new List<string>();
@@ -153,7 +153,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Framing_sends_length_then_opcode_and_body_and_cuts_split_and_joined_reads()
+		public void FramingSendsLengthThenOpcodeAndBodyAndCutsSplitAndJoinedReads()
 		{
 			TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
 			peer.Start();
