@@ -21,7 +21,10 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            CopyFrom(source);
+            values = new Dictionary<string, object>(source.values);
+            textureST = new Dictionary<string, Vector4>(source.textureST);
+            keywords = new List<string>(source.keywords);
+            renderQueue = source.renderQueue;
         }
 
         public Shader shader { get; set; }
@@ -75,14 +78,6 @@ namespace UnityEngine
         {
             Vector4 st = GetST(name);
             return new Vector2(st.z, st.w);
-        }
-
-        private void CopyFrom(Material source)
-        {
-            values = new Dictionary<string, object>(source.values);
-            textureST = new Dictionary<string, Vector4>(source.textureST);
-            keywords = new List<string>(source.keywords);
-            renderQueue = source.renderQueue;
         }
 
         /// <summary>The set value, else the shader's default, else null.</summary>
