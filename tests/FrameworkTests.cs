@@ -115,6 +115,11 @@ namespace Tests
 				PointerEventData press = new PointerEventData { pointerId = 1, position = new Vector2(100, 100), pressEventCamera = camera };
 				joystick.OnPointerDown(press);
 				joystick.OnDrag(new PointerEventData { pointerId = 1, position = new Vector2(300, 100) });
+				Assert.True(direction.x > 0.99f, "drag to the right gives direction " + direction);
+				// While held, Update follows the pointer the host sets, frame by frame.
+				Input.SetMousePosition(new Vector3(100, 300, 0));
+				EngineHost.Step();
+				Assert.True(direction.y > 0.99f, "pointer above the press gives direction " + direction);
 				joystick.OnPointerUp(new PointerEventData { pointerId = 1 });
 			}
 			finally
@@ -126,7 +131,6 @@ namespace Tests
 
 			Assert.Equal(1, downs);
 			Assert.Equal(1, ups);
-			Assert.True(direction.x > 0.99f, "drag to the right gives direction " + direction);
 		}
 
 		[Fact]

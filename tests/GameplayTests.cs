@@ -466,8 +466,17 @@ namespace Tests
 		{
 			GameObject go = Go("Fan");
 			go.AddComponent<RotateSelf>().eulers = new Vector3(0, 10, 0);
+			// Under a parent tipped on its side, Space.World still turns about the world's up axis.
+			GameObject tipped = Go("Tipped");
+			tipped.transform.rotation = Quaternion.Euler(90, 0, 0);
+			GameObject worldFan = Go("WorldFan", tipped);
+			RotateSelf world = worldFan.AddComponent<RotateSelf>();
+			world.eulers = new Vector3(0, 10, 0);
+			world.space = Space.World;
 			Frames(0.06f);
 			Assert.Equal(30f, go.transform.eulerAngles.y, 2);
+			Vector3 up = worldFan.transform.rotation * Vector3.up;
+			Assert.Equal((0.5f, 0f, 0.866f), ((float)Math.Round(up.x, 3), (float)Math.Round(up.y, 3), (float)Math.Round(up.z, 3)));
 		}
 
 		[Fact]

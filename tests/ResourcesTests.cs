@@ -251,9 +251,16 @@ namespace Tests
 			goodRenderer.sharedMaterials = new[] { good };
 			GameObject core = Child(fx, "core");
 			core.AddComponent<MeshRenderer>().sharedMaterials = new[] { good };
+			// A particle system authored with trails on and no trail material gets one.
+			GameObject trail = Child(fx, "trail");
+			ParticleSystem.TrailModule trails = trail.AddComponent<ParticleSystem>().trails;
+			trails.enabled = true;
+			ParticleSystemRenderer trailRenderer = trail.AddComponent<ParticleSystemRenderer>();
+			trailRenderer.sharedMaterials = new[] { good };
 
 			SkillVfxMaterialService.EnsureMaterialState(fx);
 			PooledGoLease lease = fx.GetComponent<PooledGoLease>();
+			Assert.True(trailRenderer.trailMaterial != null && lease.IsOwnedMaterial(trailRenderer.trailMaterial));
 			Material repaired = brokenRenderer.sharedMaterials[0];
 			Assert.NotSame(broken, repaired);
 			Assert.Equal("Universal Render Pipeline/Particles/Unlit", repaired.shader.name);

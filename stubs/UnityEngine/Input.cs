@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: buttons pressed this frame and axis values, set by the host or a test (no devices
-// are read), and a mouse position that stays at zero.
+// are read), and the pointer position.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +10,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static readonly HashSet<int> buttonsDown = new HashSet<int>();
         private static int buttonsDownFrame = -1;
+        private static Vector3 pointer;
 
         static Input()
         {
@@ -17,11 +18,12 @@ namespace UnityEngine
             {
                 axes.Clear();
                 buttonsDown.Clear();
+                pointer = Vector3.zero;
             };
         }
 
-        /// <summary>The host moves no pointer: always zero.</summary>
-        public static Vector3 mousePosition => Vector3.zero;
+        /// <summary>The pointer's screen position last set with <see cref="SetMousePosition"/> (zero when never set).</summary>
+        public static Vector3 mousePosition => pointer;
 
         /// <summary>The axis value last set with <see cref="SetAxis"/> (0 when never set).</summary>
         public static float GetAxis(string axisName)
@@ -35,6 +37,9 @@ namespace UnityEngine
 
         /// <summary>Sets an axis value, e.g. "Horizontal" in -1..1 (stand-in host API).</summary>
         public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+
+        /// <summary>Moves the pointer to a screen position (stand-in host API).</summary>
+        public static void SetMousePosition(Vector3 position) => pointer = position;
 
         /// <summary>Presses a mouse button for the next frame the host steps (stand-in host API).</summary>
         public static void PressMouseButton(int button)

@@ -10,7 +10,9 @@ namespace UnityEngine
     /// <summary>A particle system; it keeps no play state, since nothing reads one.</summary>
     public partial class ParticleSystem : Component
     {
-        public TrailModule trails => new TrailModule();
+        private bool trailsEnabled;
+
+        public TrailModule trails => new TrailModule(this);
 
         public void Play(bool withChildren)
         {
@@ -25,10 +27,18 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>The trails module: whether particles leave trails (never, as nothing turns them on).</summary>
+        /// <summary>The trails module: whether particles leave trails, kept on its particle system as a prefab sets it.</summary>
         public struct TrailModule
         {
-            public bool enabled => false;
+            private readonly ParticleSystem system;
+
+            internal TrailModule(ParticleSystem system) => this.system = system;
+
+            public bool enabled
+            {
+                get { return system.trailsEnabled; }
+                set { system.trailsEnabled = value; }
+            }
         }
     }
 }

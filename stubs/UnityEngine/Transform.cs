@@ -188,7 +188,11 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(dir);
         }
 
-        /// <summary>Turns by <paramref name="eulers"/> degrees in the transform's own space (the only space callers use).</summary>
-        public void Rotate(Vector3 eulers, Space relativeTo) => localRotation = localRotationValue * Quaternion.Euler(eulers);
+        /// <summary>Turns by <paramref name="eulers"/> degrees about the world's axes or the transform's own.</summary>
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            if (relativeTo == Space.World) rotation = Quaternion.Euler(eulers) * rotation;
+            else localRotation = localRotationValue * Quaternion.Euler(eulers);
+        }
     }
 }
