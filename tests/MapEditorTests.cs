@@ -96,6 +96,16 @@ namespace Tests
 			tool.SaveFile();
 			Assert.True(File.Exists(Application.dataPath + "/Res/NavGridData/Other.txt"));
 			Assert.False(File.Exists(Application.dataPath + "/Res/NavGridData/Map01.txt"));
+
+			// Re-enabled, the tool reloads the override's grid and safe zones, so saving again keeps them.
+			tool.mapDic.Remove(3);
+			tool.PaintSafeZone(1, 1, true);
+			tool.SaveFile();
+			tool.SaveSafeZoneFile();
+			tool.gameObject.SetActive(false);
+			tool.gameObject.SetActive(true);
+			Assert.False(tool.mapDic.ContainsKey(3));
+			Assert.Equal(new[] { 3 }, tool.safeZoneDic.Keys);
 		}
 
 		[Fact]
@@ -184,10 +194,19 @@ namespace Tests
 		{
 			MapJsonCreate tool = NewTool(3, 3);
 			tool.mapDic.Clear();
-			Box("Ground", new Vector3(2f, 0f, 3f), new Vector3(5f, 1f, 7f)).layer = LayerMask.NameToLayer("Ground");
+			GameObject ground = Box("Ground", new Vector3(2f, 0f, 3f), new Vector3(5f, 1f, 7f));
+			ground.layer = LayerMask.NameToLayer("Ground");
 
 			tool.fixHoll();
 
+			Assert.Equal(new HashSet<int> { 2, 5, 8 }, new HashSet<int>(tool.mapDic.Keys));
+
+			// With 4-unit cells the probes sit on the wider cells' centres and edges.
+			tool.width = 4f;
+			tool.mapDic.Clear();
+			ground.transform.position = new Vector3(4f, 0f, 6f);
+			ground.GetComponent<BoxCollider>().size = new Vector3(9f, 1f, 13f);
+			tool.fixHoll();
 			Assert.Equal(new HashSet<int> { 2, 5, 8 }, new HashSet<int>(tool.mapDic.Keys));
 		}
 

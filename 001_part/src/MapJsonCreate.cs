@@ -71,9 +71,9 @@ public class MapJsonCreate : MonoBehaviour
     /// <summary>从 Assets/Res/NavGridData/*.txt 读取已有导航数据并填入 mapDic；无文件则全格子阻挡</summary>
     public void LoadNavData()
     {
-        // Loading always uses the active scene name, while saving uses GetSaveName. A file saved
-        // under a NavName override is therefore not reloaded here.
-        string sceneName = SceneManager.GetActiveScene().name;
+        // Loading uses GetSaveName, as saving does, so a file saved under a NavName override is
+        // reloaded here.
+        string sceneName = GetSaveName();
         string path = Application.dataPath + "/Res/NavGridData/" + sceneName + ".txt";
         // With no file, the whole grid is blocked at the current GridX by GridZ. An empty file
         // instead returns and leaves mapDic unchanged.
@@ -387,7 +387,7 @@ public class MapJsonCreate : MonoBehaviour
     public void LoadSafeZoneData()
     {
         safeZoneDic.Clear();
-        string sceneName = SceneManager.GetActiveScene().name;
+        string sceneName = GetSaveName();
         string path = SafeZonePath(sceneName);
 
         if (!File.Exists(path))
@@ -755,15 +755,16 @@ public class MapJsonCreate : MonoBehaviour
     public bool chahckOnePoint(float i, float j)
     {
         bool flag = true;
-        // Maps the cell to its center for a 2-unit cell, so cell 3 becomes 7. The eight probes are
-        // then one unit away around it.
-        i = i * 2 + 1;
-        j = j * 2 + 1;
+        // Maps the cell to its center, as CellToWorld does, so with width 2 cell 3 becomes 7. The
+        // eight probes are then half a cell away around it.
+        float half = width * 0.5f;
+        i = i * width + half;
+        j = j * width + half;
         if (flag)
         {
             // True only if all eight probes hit ground. One miss makes fixHoll block the cell.
-            return rayGround(i - 1, j - 1) && rayGround(i + 1, j - 1) && rayGround(i - 1, j + 1) && rayGround(i + 1, j + 1)
-                && rayGround(i - 1, j) && rayGround(i + 1, j) && rayGround(i, j - 1) && rayGround(i, j + 1);
+            return rayGround(i - half, j - half) && rayGround(i + half, j - half) && rayGround(i - half, j + half) && rayGround(i + half, j + half)
+                && rayGround(i - half, j) && rayGround(i + half, j) && rayGround(i, j - half) && rayGround(i, j + half);
         }
         return false;
     }
