@@ -116,11 +116,18 @@ namespace Tests
 				joystick.OnPointerDown(press);
 				joystick.OnDrag(new PointerEventData { pointerId = 1, position = new Vector2(300, 100) });
 				Assert.True(direction.x > 0.99f, "drag to the right gives direction " + direction);
-				// While held, Update follows the pointer the host sets, frame by frame.
-				Input.SetMousePosition(new Vector3(100, 300, 0));
+				// While held, Update follows the tracked finger frame by frame, not another finger or the mouse.
+				Input.SetMousePosition(new Vector3(300, 100, 0));
+				Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, -100) }, new Touch { fingerId = 1, position = new Vector2(100, 300) });
 				EngineHost.Step();
-				Assert.True(direction.y > 0.99f, "pointer above the press gives direction " + direction);
+				Assert.True(direction.y > 0.99f, "finger above the press gives direction " + direction);
 				joystick.OnPointerUp(new PointerEventData { pointerId = 1 });
+				// A mouse press (negative id) is followed through the pointer the host sets.
+				joystick.OnPointerDown(new PointerEventData { pointerId = -1, position = new Vector2(100, 100), pressEventCamera = camera });
+				Input.SetMousePosition(new Vector3(100, -100, 0));
+				EngineHost.Step();
+				Assert.True(direction.y < -0.99f, "pointer below the press gives direction " + direction);
+				joystick.OnPointerUp(new PointerEventData { pointerId = -1 });
 			}
 			finally
 			{
@@ -129,8 +136,8 @@ namespace Tests
 				Game.EventManager.RemoveListener(ModelEventTypeId.UI_JOYSTICK_VALUE, onValue);
 			}
 
-			Assert.Equal(1, downs);
-			Assert.Equal(1, ups);
+			Assert.Equal(2, downs);
+			Assert.Equal(2, ups);
 		}
 
 		[Fact]

@@ -527,7 +527,10 @@ namespace Tests
 			driver.RegisterMaterials(new[] { mat, mat });
 			Frames(0.3f);
 			Assert.True(mat.GetFloat("sweep_time") > 0.95f);
-			Frames(0.34f);
+			// The second of three sweeps follows at once, and the pause comes after the third.
+			Frames(0.6f);
+			Assert.True(mat.GetFloat("sweep_time") > 0.95f);
+			Frames(1.2f);
 			Assert.Equal(0f, mat.GetFloat("sweep_time"));
 			driver.UnregisterMaterials(new[] { mat });
 			mat.SetFloat("sweep_time", 0.5f);

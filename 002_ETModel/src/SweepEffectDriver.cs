@@ -74,11 +74,11 @@ public class SweepEffectDriver : MonoBehaviour
             float t = Mathf.Sin(_timer / sweepDuration * Mathf.PI);
             SetSweepTime(t);
 
+            // The next sweep follows at once; the pause comes after sweepCount sweeps.
             if (_timer >= sweepDuration)
             {
                 _sweepsDone++;
-                _inPause = true;
-                _pauseTimer = 0f;
+                _timer = 0f;
             }
         }
     }

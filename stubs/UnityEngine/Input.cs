@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: buttons pressed this frame and axis values, set by the host or a test (no devices
-// are read), and the pointer position.
+// are read), the pointer position and the fingers on the screen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,7 @@ namespace UnityEngine
         private static readonly HashSet<int> buttonsDown = new HashSet<int>();
         private static int buttonsDownFrame = -1;
         private static Vector3 pointer;
+        private static readonly List<Touch> touches = new List<Touch>();
 
         static Input()
         {
@@ -19,11 +20,17 @@ namespace UnityEngine
                 axes.Clear();
                 buttonsDown.Clear();
                 pointer = Vector3.zero;
+                touches.Clear();
             };
         }
 
         /// <summary>The pointer's screen position last set with <see cref="SetMousePosition"/> (zero when never set).</summary>
         public static Vector3 mousePosition => pointer;
+
+        /// <summary>How many fingers <see cref="SetTouches"/> last put on the screen.</summary>
+        public static int touchCount => touches.Count;
+
+        public static Touch GetTouch(int index) => touches[index];
 
         /// <summary>The axis value last set with <see cref="SetAxis"/> (0 when never set).</summary>
         public static float GetAxis(string axisName)
@@ -41,6 +48,13 @@ namespace UnityEngine
         /// <summary>Moves the pointer to a screen position (stand-in host API).</summary>
         public static void SetMousePosition(Vector3 position) => pointer = position;
 
+        /// <summary>Puts these fingers on the screen in place of the last ones (stand-in host API).</summary>
+        public static void SetTouches(params Touch[] fingers)
+        {
+            touches.Clear();
+            touches.AddRange(fingers);
+        }
+
         /// <summary>Presses a mouse button for the next frame the host steps (stand-in host API).</summary>
         public static void PressMouseButton(int button)
         {
@@ -51,5 +65,12 @@ namespace UnityEngine
             }
             buttonsDown.Add(button);
         }
+    }
+
+    /// <summary>One finger on the screen: its id and screen position.</summary>
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
     }
 }

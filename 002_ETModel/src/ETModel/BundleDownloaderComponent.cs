@@ -507,10 +507,6 @@ namespace ETModel
             if (IsDisposed)
                 return;
             SceneEntity scene = this.GetParent<SceneEntity>();
-            // If the parent scene is already disposed, this returns before base.Dispose and the
-            // cleanup below.
-            if (scene != null && scene.IsDisposed)
-                return;
             base.Dispose();
 
             remoteVersionConfig = null;
@@ -519,7 +515,9 @@ namespace ETModel
             downloadedBundles = null;
             downloadingBundle = null;
             webRequest?.Dispose();
-            Game.Scene.RemoveComponent<BundleDownloaderComponent>();
+            // A parent scene that is already disposed is dropping its components itself.
+            if (scene == null || !scene.IsDisposed)
+                Game.Scene.RemoveComponent<BundleDownloaderComponent>();
             if (reference != null)
             {
                 GameObject go = reference.GetGameObject("DownLoad");

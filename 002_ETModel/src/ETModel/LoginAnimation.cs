@@ -16,7 +16,11 @@ namespace ETModel
 		/// </summary>
 		private void Start()
 		{
-			animator.Add(GetComponent<Animator>());
+			Animator own = GetComponent<Animator>();
+			if (own != null)
+			{
+				animator.Add(own);
+			}
 			for (int i = 0; i < transform.childCount; i++)
 			{
 				Animator ani = transform.GetChild(i).GetComponent<Animator>();

@@ -182,11 +182,13 @@ namespace ETModel
         }
 
         /// <summary>
-        /// Owned materials are destroyed before the references are dropped. The next access rescans
-        /// the children. Orig* transform values and OrigCaptured are kept.
+        /// Hidden decor is shown again and owned materials are destroyed before the references are
+        /// dropped. The next access rescans the children. Orig* transform values and OrigCaptured are kept.
         /// </summary>
         public void InvalidateCaches()
         {
+            if (lowSpecDecorBuilt)
+                ApplyLowSpecDecor(SkillVfxLowSpecDecor.Lod.Off);
             DisposeOwnedRuntimeMaterials();
             cachesBuilt = false;
             sourceCaptured = false;

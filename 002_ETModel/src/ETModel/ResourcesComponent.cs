@@ -316,9 +316,9 @@ namespace ETModel
                         {
                             cbs[j]?.Invoke(null);
                         }
-                        catch
+                        catch (Exception e)
                         {
-                            // ignored
+                            Log.Error(e);
                         }
                     }
                 }
@@ -412,9 +412,9 @@ namespace ETModel
                     {
                         cbs[i]?.Invoke(null);
                     }
-                    catch
+                    catch (Exception e)
                     {
-                        // ignored
+                        Log.Error(e);
                     }
                 }
 
@@ -433,9 +433,9 @@ namespace ETModel
                 {
                     one?.Invoke(obj);
                 }
-                catch
+                catch (Exception e)
                 {
-                    // ignored
+                    Log.Error(e);
                 }
             }
         }

@@ -66,7 +66,21 @@ namespace ETModel
         }
         private Vector3 GetTrackedScreenPosition()
         {
-            return Input.mousePosition;
+            // Mouse pointers have negative ids; a touch is followed through its own finger.
+            if (trackedPointerId < 0)
+            {
+                return Input.mousePosition;
+            }
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                Touch touch = Input.GetTouch(i);
+                if (touch.fingerId == trackedPointerId)
+                {
+                    return touch.position;
+                }
+            }
+            // The finger has left the screen; Update skips a zero position.
+            return Vector3.zero;
         }
         private void ApplyKnobFromScreen(Vector3 screenPos)
         {

@@ -373,7 +373,10 @@ namespace ETModel
         void lifeTime()
         {
             if (bioGo == null)
+            {
                 Die();
+                return;
+            }
 
             if (life >= 0)
                 life -= Time.fixedDeltaTime;
@@ -422,13 +425,15 @@ namespace ETModel
             if (callBack != null)
                 callBack();
             life = 0;
-            SkinnedMeshRenderer skmr = bioGo.GetComponentInChildren<SkinnedMeshRenderer>();
+            // A destroyed object has nothing left to fade or hide; the creature is still removed.
+            SkinnedMeshRenderer skmr = bioGo != null ? bioGo.GetComponentInChildren<SkinnedMeshRenderer>() : null;
             if (skmr != null)
             {
                 Color c = GetMatColor(skmr.material);
                 SetMatColor(skmr.material, new Color(c.r, c.g, c.b, 0));
             }
-            bioGo.SetActive(false);
+            if (bioGo != null)
+                bioGo.SetActive(false);
             BiosAi.Instance.RemoveBio(this);
         }
 
