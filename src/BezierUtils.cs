@@ -9,7 +9,7 @@ public static class BezierUtils
     /// segments + 1 points from start (index 0) through end (last), evenly spaced in t, bent toward
     /// control.
     /// </summary>
-    public static Vector3[] GetBeizerList(Vector3 start, Vector3 control, Vector3 end, int segments)
+    public static Vector3[] GetBezierList(Vector3 start, Vector3 control, Vector3 end, int segments)
     {
         Vector3[] points = new Vector3[segments + 1];
         for (int i = 0; i <= segments; i++)

@@ -7,29 +7,29 @@ using ETModel;
 public class Eff_zhaohuan_shehunzhou:MonoBehaviour
 {
     Transform startTrans;
-    Vector3 endTrans;
+    Vector3 endPosition;
     public GameObject Obj;
     private bool onMove;
-    private Queue<Vector3> idlePoint;
+    private Queue<Vector3> pendingPoints;
 
     public void Awake()
     {
         onMove = false;
-        idlePoint = new Queue<Vector3>();
+        pendingPoints = new Queue<Vector3>();
     }
     
     /// <summary>
-    /// Resets the queue and flight state, then flies Obj from star to 2.5 units above end.
+    /// Resets the queue and flight state, then flies Obj from start to 2.5 units above end.
     /// </summary>
-    public void AwakePlayAnim(Transform star,Transform end)
+    public void AwakePlayAnim(Transform start,Transform end)
     {
         onMove = false;
-        idlePoint = new Queue<Vector3>();
-        startTrans = star;
+        pendingPoints = new Queue<Vector3>();
+        startTrans = start;
         Obj.SetActive(false);
         if (startTrans != null && end != null)
         {
-            endTrans = end.position + Vector3.up * 2.5f;
+            endPosition = end.position + Vector3.up * 2.5f;
             // Obj is placed at the start before showing, so the first tween leaves from there.
             Obj.transform.position = startTrans.position;
             PlayAnim();
@@ -42,14 +42,14 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
     }
     void PlayAnim()
     {
-        if (startTrans == null || endTrans == null) return;
+        if (startTrans == null || endPosition == null) return;
         Obj.SetActive(true);
-        var secondpoint = GetRodomPointCentre(startTrans.position,endTrans);
-        Vector3[] beizerList = BezierUtils.GetBeizerList(startTrans.position, secondpoint, endTrans, 10);
+        var controlPoint = GetRandomPointCentre(startTrans.position,endPosition);
+        Vector3[] bezierPoints = BezierUtils.GetBezierList(startTrans.position, controlPoint, endPosition, 10);
                 
-        for (int i = 1; i < beizerList.Length; i++)
+        for (int i = 1; i < bezierPoints.Length; i++)
         {
-            Move(beizerList[i]);
+            Move(bezierPoints[i]);
         }
     }
     
@@ -57,14 +57,14 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
     /// Control point: 20% of the way along start to end, pushed 10 units on x, then rotated by a
     /// random whole angle. E.g. start (0,0,0), end (0,0,50) gives (10,0,10) before rotation.
     /// </summary>
-    Vector3 GetRodomPointCentre(Vector3 start,Vector3 end, float percent = 0.2f)
+    Vector3 GetRandomPointCentre(Vector3 start,Vector3 end, float percent = 0.2f)
     {
         Vector3 line = (end - start).normalized;
-        float dianDistance = Vector3.Distance(start, end);
-        Vector3 xPoint = line * (dianDistance * percent) + start;
+        float distance = Vector3.Distance(start, end);
+        Vector3 xPoint = line * (distance * percent) + start;
         xPoint = xPoint + new Vector3(10, 0, 0);
-        int rotatoAngle = UnityEngine.Random.Range(0, 360);
-        xPoint = RotateRound(xPoint, Vector3.zero, rotatoAngle);
+        int rotateAngle = UnityEngine.Random.Range(0, 360);
+        xPoint = RotateRound(xPoint, Vector3.zero, rotateAngle);
         return xPoint;
     }
 
@@ -73,10 +73,10 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
         // With no Obj the whole queued path is dropped.
         if (Obj == null)
         {
-            idlePoint.Clear();
+            pendingPoints.Clear();
             return;
         }
-        idlePoint.Enqueue(pos);
+        pendingPoints.Enqueue(pos);
     }
 
     /// <summary>
@@ -86,8 +86,8 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
     public void FixedUpdate()
     {
         if (onMove) return;
-        if (idlePoint.Count==0) return;
-        Vector3 v3 = idlePoint.Dequeue();
+        if (pendingPoints.Count==0) return;
+        Vector3 v3 = pendingPoints.Dequeue();
         StartMove(v3);
     }
     
@@ -102,24 +102,24 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
         // Each hop lasts 0.05 s with linear ease; onMove stays true until the queue is drained.
         Obj.transform.DOMove(pos, 0.05f).SetEase(Ease.Linear).OnComplete(() =>
         {
-            if (idlePoint.Count == 0)
+            if (pendingPoints.Count == 0)
             {
                 onMove = false;
             }
             else
             {
-                Vector3 v3 = idlePoint.Dequeue();
+                Vector3 v3 = pendingPoints.Dequeue();
                 StartMove(v3);
             }
         });
     }
     public void LookAtLerp(Vector3 target)
     {
-        var tempVec = target - Obj.transform.localPosition;
+        var toTarget = target - Obj.transform.localPosition;
         // Atan2(x, z) measures yaw from +Z; 57.29578 is 180/π, converting to degrees. A target
         // straight along +X gives 90°.
-        float obj = Mathf.Atan2(tempVec.x, tempVec.z);
-        SetOrientationLerp(obj);
+        float yaw = Mathf.Atan2(toTarget.x, toTarget.z);
+        SetOrientationLerp(yaw);
     }
     public void SetOrientationLerp(float orient)
     {
