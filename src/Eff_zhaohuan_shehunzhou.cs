@@ -87,8 +87,7 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
     {
         if (onMove) return;
         if (pendingPoints.Count==0) return;
-        Vector3 v3 = pendingPoints.Dequeue();
-        StartMove(v3);
+        StartMove(pendingPoints.Dequeue());
     }
     
     void StartMove(Vector3 pos)
@@ -108,8 +107,7 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
             }
             else
             {
-                Vector3 v3 = pendingPoints.Dequeue();
-                StartMove(v3);
+                StartMove(pendingPoints.Dequeue());
             }
         });
     }
@@ -135,7 +133,7 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
         }
         else
         {
-            result = Quaternion.AngleAxis(angle, axis) * position;;
+            result = Quaternion.AngleAxis(angle, axis) * position;
         }
         return result;
     }
