@@ -38,7 +38,7 @@ public class ObscureHidingDoor : MonoBehaviour
             {
                 AudioComponent.Instance.PlayDoororZouLuValume("opendoor2");
             }
-            palyAnim(true);
+            playAnim(true);
         }
     }
     void OnTriggerStay(Collider other)
@@ -70,7 +70,7 @@ public class ObscureHidingDoor : MonoBehaviour
             {
                 AudioComponent.Instance.PlayDoororZouLuValume("opendoor2");
             }
-            palyAnim(false);
+            playAnim(false);
         }
     }
     
@@ -78,7 +78,7 @@ public class ObscureHidingDoor : MonoBehaviour
     /// Every entry in Doors needs an Animator with openDoor and closeDoor states; an empty list
     /// does nothing.
     /// </summary>
-    void palyAnim(bool isOpen)
+    void playAnim(bool isOpen)
     {
         if (Doors.Count > 0)
         {
