@@ -738,7 +738,7 @@ public class MapJsonCreate : MonoBehaviour
         {
             for (int j = 0; j < GridZ; j++)
             {
-                if (!chahckOnePoint(i, j))
+                if (!checkOnePoint(i, j))
                 {
                     int idx = i + j * GridX;
                     if (!mapDic.ContainsKey(idx) || mapDic[idx] != 1)
@@ -752,7 +752,7 @@ public class MapJsonCreate : MonoBehaviour
         Debug.Log($"<color=#00FF00>Fix holes complete, {fixedCount} cells blocked.</color>");
     }
 
-    public bool chahckOnePoint(float i, float j)
+    public bool checkOnePoint(float i, float j)
     {
         bool flag = true;
         // Maps the cell to its center, as CellToWorld does, so with width 2 cell 3 becomes 7. The
@@ -776,10 +776,10 @@ public class MapJsonCreate : MonoBehaviour
         // Casts from y 100 with unlimited length against all layers, and accepts either the Ground
         // tag or the Ground layer.
         Ray ray = new Ray(new Vector3(i, 100f, j), Vector3.down);
-        RaycastHit[] array = Physics.RaycastAll(ray);
-        for (int k = 0; k < array.Length; k++)
+        RaycastHit[] hits = Physics.RaycastAll(ray);
+        for (int k = 0; k < hits.Length; k++)
         {
-            RaycastHit raycastHit = array[k];
+            RaycastHit raycastHit = hits[k];
             bool tagMatch = raycastHit.collider.CompareTag("Ground");
             bool layerMatch = groundLayer >= 0 && raycastHit.collider.gameObject.layer == groundLayer;
             if (tagMatch || layerMatch)
@@ -909,7 +909,7 @@ public class MapJsonCreate : MonoBehaviour
 			return 0;
 		}
 
-		int groundLayer = 1 << source.layer;
+		int layerMask = 1 << source.layer;
 		float rayOriginY = GridHeight + 100f;
 		float maxRayDist = rayOriginY + 10f;
 		int density = Mathf.Max(1, meshSampleDensity);
@@ -953,7 +953,7 @@ public class MapJsonCreate : MonoBehaviour
 				foreach (Vector2 offset in samplePoints)
 				{
 					Vector3 origin = new Vector3(cellWorld.x + offset.x, rayOriginY, cellWorld.z + offset.y);
-					RaycastHit[] hits = Physics.RaycastAll(origin, Vector3.down, maxRayDist, groundLayer);
+					RaycastHit[] hits = Physics.RaycastAll(origin, Vector3.down, maxRayDist, layerMask);
 					foreach (var hit in hits)
 					{
 						if (hit.collider == mc)
