@@ -1019,19 +1019,18 @@ public class MapJsonCreate : MonoBehaviour
 
 		int blockedCount = 0;
 		int maxCount = GridX * GridZ;
-		float hw = width;
 
 		foreach (Renderer r in blockerRenderers)
 		{
 			Bounds b = r.bounds;
 			// Bounds.Expand grows the total size, so each side moves out by half the amount. With
 			// width 2 the box grows by 0.1 on every side.
-			b.Expand(hw * 0.1f);
+			b.Expand(width * 0.1f);
 
-			int minGX = Mathf.Max(0, Mathf.FloorToInt(b.min.x / hw));
-			int maxGX = Mathf.Min(GridX - 1, Mathf.CeilToInt(b.max.x / hw));
-			int minGZ = Mathf.Max(0, Mathf.FloorToInt(b.min.z / hw));
-			int maxGZ = Mathf.Min(GridZ - 1, Mathf.CeilToInt(b.max.z / hw));
+			int minGX = Mathf.Max(0, Mathf.FloorToInt(b.min.x / width));
+			int maxGX = Mathf.Min(GridX - 1, Mathf.CeilToInt(b.max.x / width));
+			int minGZ = Mathf.Max(0, Mathf.FloorToInt(b.min.z / width));
+			int maxGZ = Mathf.Min(GridZ - 1, Mathf.CeilToInt(b.max.z / width));
 
 			for (int gz = minGZ; gz <= maxGZ; gz++)
 			{
