@@ -79,13 +79,13 @@ namespace ETModel
 
         //鱼群行为
         private bool FishBehavior;
-        private float VeiwAngle;//视野内边界角度
+        private float ViewAngle;//视野内边界角度
         private float FollowSpeed = 1f;//跟随速度
         private float FollowRange = 4f;//跟随范围
-        private float respectivelySpeed = 1.2f;//分开速度
-        private float respectivelyRange = 1f;//分开范围
+        private float SeparationSpeed = 1.2f;//分开速度
+        private float SeparationRange = 1f;//分开范围
         private float BunchSpeed = 0.6f;//聚集速度
-        private float BunchRang = 7f;//聚集范围
+        private float BunchRange = 7f;//聚集范围
         //绑定玩家
         private bool lock_Y;
         private Transform roundrole;
@@ -145,15 +145,15 @@ namespace ETModel
             fix = new Vector3(fix_x, fix_y, fix_z);
         }
 
-        public void setFishBehaviorInfo(float _VeiwAngle = 0, float _FollowSpeed = 1f, float _FollowRange = 4, float _respectivelySpeed = 1.2f, float _respectivelyRange = 1f, float _BunchSpeed = 0.6f, float _BunchRang = 7f)//分开速度，分开范围，聚集速度
+        public void setFishBehaviorInfo(float _ViewAngle = 0, float _FollowSpeed = 1f, float _FollowRange = 4, float _SeparationSpeed = 1.2f, float _SeparationRange = 1f, float _BunchSpeed = 0.6f, float _BunchRange = 7f)//分开速度，分开范围，聚集速度
         {
-            VeiwAngle = _VeiwAngle;
+            ViewAngle = _ViewAngle;
             FollowSpeed = _FollowSpeed;
             FollowRange = _FollowRange;
-            respectivelySpeed = _respectivelySpeed;
-            respectivelyRange = _respectivelyRange;
+            SeparationSpeed = _SeparationSpeed;
+            SeparationRange = _SeparationRange;
             BunchSpeed = _BunchSpeed;
-            BunchRang = _BunchRang;
+            BunchRange = _BunchRange;
         }
         /// <summary>
         /// 获取X，Z坐标点的地面坐标，并设置对对象的坐标
@@ -312,15 +312,15 @@ namespace ETModel
                     if (otherBio == this)
                         continue;
                     float distance = Vector3.Distance(otherBio.position, bio1.position);
-                    // Alignment: neighbours inside FollowRange and within VeiwAngle of the heading
-                    // pull the heading toward theirs. With VeiwAngle 0 no angle passes, so
+                    // Alignment: neighbours inside FollowRange and within ViewAngle of the heading
+                    // pull the heading toward theirs. With ViewAngle 0 no angle passes, so
                     // flocking does nothing until a positive angle is set.
-                    if (distance < FollowRange && Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < VeiwAngle)
+                    if (distance < FollowRange && Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < ViewAngle)
                         bio1.direction = Vector3.Lerp(bio1.direction, otherBio.direction, FollowSpeed * Time.fixedDeltaTime);
-                    // Separation: a neighbour closer than respectivelyRange turns the creature
+                    // Separation: a neighbour closer than SeparationRange turns the creature
                     // directly away from it.
-                    if (distance < respectivelyRange && Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < VeiwAngle)
-                        bio1.direction = Vector3.Lerp(bio1.direction, (bio1.position - otherBio.position).normalized, respectivelySpeed * Time.fixedDeltaTime);
+                    if (distance < SeparationRange && Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < ViewAngle)
+                        bio1.direction = Vector3.Lerp(bio1.direction, (bio1.position - otherBio.position).normalized, SeparationSpeed * Time.fixedDeltaTime);
 
                 }
 
@@ -335,8 +335,8 @@ namespace ETModel
                         continue;
                     // Cohesion is active only while sin(time * 0.1) > 0.5, which is a third of
                     // each 62.8 s period, about 21 s.
-                    if (Vector3.Distance(otherBio.position, bio1.position) < BunchRang && Mathf.Sin(Time.time * 0.1f) > 0.5f)
-                        if (Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < VeiwAngle)
+                    if (Vector3.Distance(otherBio.position, bio1.position) < BunchRange && Mathf.Sin(Time.time * 0.1f) > 0.5f)
+                        if (Vector3.Angle(bio1.direction, otherBio.position - bio1.position) < ViewAngle)
                         {
                             target = target + otherBio.position;
                             count++;
