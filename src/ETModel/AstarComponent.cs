@@ -38,7 +38,7 @@ namespace ETModel
                 return;
             }
 
-            AstarNodeJosnData data = JsonMapper.ToObject<AstarNodeJosnData>(File.ReadAllText(path, Encoding.UTF8));
+            AstarNodeJsonData data = JsonMapper.ToObject<AstarNodeJsonData>(File.ReadAllText(path, Encoding.UTF8));
             width = data.width;
             height = data.height;
             nodes = new AstarNode[width * height];

@@ -5,7 +5,7 @@ namespace ETModel
     /// <summary>
     /// 场景数据
     /// </summary>
-  public  class AstarNodeJosnData
+  public  class AstarNodeJsonData
     {
         /// <summary>
         /// 行数
