@@ -33,7 +33,7 @@ namespace ETModel
 			}
 		}
 
-		private MonoReference sceneAudioRefernce;
+		private MonoReference sceneAudioReference;
 		private MonoReference skillAudioReference;
 		private MonoReference roleActionAudioReference;
 
@@ -88,15 +88,15 @@ namespace ETModel
 
 		public void LoadSceneAudioReference(string assetbundleName, string assetName, Action callBack)
 		{
-			if (this.sceneAudioRefernce != null)
+			if (this.sceneAudioReference != null)
 			{
 				// The old bank is dropped before the new load, so effect requests made during the
 				// load play nothing instead of old-scene clips.
-				this.sceneAudioRefernce = null;
+				this.sceneAudioReference = null;
 			}
 			ResourcesComponent.Instance.GetAsset(assetbundleName, (go) =>
 			{
-				this.sceneAudioRefernce = go.GetMonoReference();
+				this.sceneAudioReference = go.GetMonoReference();
 				Log.Info("Loading scene sound effect completed: " + "assetbundleName:" + assetbundleName + "  assetName:" + assetName);
                 // Runs only after the new bank is set, so the caller can start scene music from
                 // here.
@@ -105,13 +105,13 @@ namespace ETModel
 		}
 		public void LoadSceneAudioReference(string assetbundleName, string assetName)
 		{
-			if (this.sceneAudioRefernce != null)
+			if (this.sceneAudioReference != null)
 			{
-				this.sceneAudioRefernce = null;
+				this.sceneAudioReference = null;
 			}
 			ResourcesComponent.Instance.GetAsset(assetbundleName, (go) =>
 			{
-				this.sceneAudioRefernce = go.GetMonoReference();
+				this.sceneAudioReference = go.GetMonoReference();
 				Log.Info("Loading scene sound effect completed: " + "assetbundleName:" + assetbundleName + "  assetName:" + assetName);
 			});
 		}
@@ -190,11 +190,11 @@ namespace ETModel
 
 		public void PlaySG(string clipName, float volumeScale)
 		{
-			if (this.sceneAudioRefernce == null)
+			if (this.sceneAudioReference == null)
 			{
 				return;
 			}
-			AudioClip audioClip = sceneAudioRefernce.GetAudioClip(clipName);
+			AudioClip audioClip = sceneAudioReference.GetAudioClip(clipName);
 			if (audioClip != null)
 			{
 				sgAudioSource.pitch = 1;
@@ -205,21 +205,21 @@ namespace ETModel
 		/// <summary>
 		/// 音量播放
 		/// </summary>
-		/// <param name="isSoundValue"></param>
-		public void PlayClub(float isSoundValue)
+		/// <param name="volumeScale"></param>
+		public void PlayClub(float volumeScale)
 		{
-			if (this.sceneAudioRefernce == null)
+			if (this.sceneAudioReference == null)
 			{
 				// The bank is not loaded yet. The flag tells other code to retry Club later, and
 				// nothing here clears it.
 				againPlayClub = true;
 				return;
 			}
-			AudioClip audioClip = sceneAudioRefernce.GetAudioClip("Club");
+			AudioClip audioClip = sceneAudioReference.GetAudioClip("Club");
 			if (audioClip != null)
 			{
 				sgAudioSource.pitch = 1;
-				sgAudioSource.PlayOneShot(audioClip, isSoundValue);
+				sgAudioSource.PlayOneShot(audioClip, volumeScale);
 			}
 		}
 		/// <summary>
@@ -232,11 +232,11 @@ namespace ETModel
 
 		public void PlaySG(string clipName, Vector3 point)
 		{
-			if (this.sceneAudioRefernce == null)
+			if (this.sceneAudioReference == null)
 			{
 				return;
 			}
-			AudioClip audioClip = sceneAudioRefernce.GetAudioClip(clipName);
+			AudioClip audioClip = sceneAudioReference.GetAudioClip(clipName);
 			if (audioClip != null)
 			{
 				sgAudioSource.pitch = 1;
@@ -248,11 +248,11 @@ namespace ETModel
 
 		public void PlayBG(string clipName)
 		{
-			if (this.sceneAudioRefernce == null)
+			if (this.sceneAudioReference == null)
 			{
 				return;
 			}
-			AudioClip audioClip = sceneAudioRefernce.GetAudioClip(clipName);
+			AudioClip audioClip = sceneAudioReference.GetAudioClip(clipName);
 			if (audioClip != null)
 			{
 				// Assigning the clip and calling Play restarts the music from the start, even when
