@@ -23,15 +23,14 @@ namespace ETModel
         public float offset;
 
         private Vector2 PointPosition;
-        private Vector2 lostPosition;
+        private Vector2 lastPosition;
 
         private Camera m_Camera;
 
         private bool bIsEnabled;
 
         /// <summary>
-        /// int.MinValue (-2147483648) means no pointer is tracked. OnPointerUp checks for the same
-        /// value as a literal.
+        /// int.MinValue means no pointer is tracked.
         /// </summary>
         private int trackedPointerId = int.MinValue;
         private RectTransform bgTrans = new RectTransform();
@@ -104,9 +103,9 @@ namespace ETModel
             }
             // Only a changed direction is broadcast, so per-frame calls with a still finger send
             // nothing.
-            if (lostPosition!=PointPosition)
+            if (lastPosition!=PointPosition)
             {
-                lostPosition = PointPosition;
+                lastPosition = PointPosition;
                 Game.EventManager.BroadcastEvent("UI_JOYSTICK_VALUE", new Vector2(PointPosition.x, PointPosition.y));
             }
         }
@@ -165,7 +164,7 @@ namespace ETModel
         {
             // While a pointer is tracked, releases from other pointers are ignored. A null
             // eventData always releases.
-            if (eventData!=null&&trackedPointerId!=-2147483648&&eventData.pointerId!=trackedPointerId)
+            if (eventData!=null&&trackedPointerId!=int.MinValue&&eventData.pointerId!=trackedPointerId)
             {
                 return;
             }
@@ -176,7 +175,7 @@ namespace ETModel
                 Background.gameObject.SetActive(false);
             }
             bIsEnabled = false;
-            trackedPointerId = -2147483648;
+            trackedPointerId = int.MinValue;
             PointPosition = new Vector2(0, 0);
             Game.EventManager.BroadcastEvent("UI_JOYSTICK_UP");
             Background.anchoredPosition3D = Vector3.zero;
