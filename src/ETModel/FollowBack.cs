@@ -24,10 +24,10 @@ public class FollowBack : MonoBehaviour {
     {
         if (!object.Equals(targetBack, null))
         {
-            Vector3 backPosBack = targetBack.transform.localPosition - lastBackPos;
-            Vector3 backRotationBack = targetBack.transform.localEulerAngles - lastBackRotation;
-            gameObject.transform.localPosition = gameObject.transform.localPosition + backPosBack;
-            gameObject.transform.localEulerAngles = gameObject.transform.localEulerAngles + backRotationBack;
+            Vector3 backPosDelta = targetBack.transform.localPosition - lastBackPos;
+            Vector3 backRotationDelta = targetBack.transform.localEulerAngles - lastBackRotation;
+            gameObject.transform.localPosition = gameObject.transform.localPosition + backPosDelta;
+            gameObject.transform.localEulerAngles = gameObject.transform.localEulerAngles + backRotationDelta;
             lastBackPos = targetBack.transform.localPosition;
             lastBackRotation = targetBack.transform.localEulerAngles;
         }
