@@ -50,8 +50,8 @@ namespace ETModel
             SceneLayoutHelper.Instance.SetNew(GO);
 
             // 技能挂上MonoBehaviour 并传入 需要的方法 当移动完成后销毁技能实体
-            MonoBehaviour_LianLeiZhou skillMingBe = GO.AddComponent<MonoBehaviour_LianLeiZhou>();
-            skillMingBe.actionForEnd = () => SceneLayoutHelper.Instance.PopGo(GO);
+            MonoBehaviour_LianLeiZhou skillBehaviour = GO.AddComponent<MonoBehaviour_LianLeiZhou>();
+            skillBehaviour.actionForEnd = () => SceneLayoutHelper.Instance.PopGo(GO);
 
             // 复制移动的模型虚像
             GameObject whoQianTrans = GameObject.Instantiate(whoQian, GO.transform);
@@ -69,8 +69,8 @@ namespace ETModel
             whoHouTrans.layer = LayerNames.ChangJingGameUnitLayerIgnoreCollision;
             // Both targets keep the source's local x and y. Their z values have opposite signs,
             // e.g. setQianTarget 2 gives z -180 and setHouTarget 2 gives z 180.
-            var targetQian = CreatTarget(whoQian, -90, setQianTarget);
-            var targetHou = CreatTarget(whoHou, 90, setHouTarget);
+            var targetQian = CreateTarget(whoQian, -90, setQianTarget);
+            var targetHou = CreateTarget(whoHou, 90, setHouTarget);
 
             // 计算移动时间 终点
             float timeQian = Vector3.Distance(whoQian.transform.localPosition, targetQian) / 100 * 0.5f;
@@ -98,7 +98,7 @@ namespace ETModel
         /// <param name="beiSu"></param>
         /// <param name="setTarget"></param>
         /// <returns></returns>
-        Vector3 CreatTarget(GameObject who, int beiSu, float setTarget)
+        Vector3 CreateTarget(GameObject who, int beiSu, float setTarget)
         {
             // Only z is replaced, with setTarget scaled by the factor passed in.
             Vector3 target = who.transform.localPosition;
@@ -111,17 +111,17 @@ namespace ETModel
         /// </summary>
         /// <param name="obj1"></param>
         /// <param name="obj2"></param>
-        /// <param name="sprite1"></param>
-        /// <param name="sprite2"></param>
-        public void SetPos(GameObject obj1, GameObject obj2,  float sprite1, float sprite2)
+        /// <param name="obj1Z"></param>
+        /// <param name="obj2Z"></param>
+        public void SetPos(GameObject obj1, GameObject obj2,  float obj1Z, float obj2Z)
         {
-            // Unlike CreatTarget, z is set to the given value unscaled. x and y are kept for both
+            // Unlike CreateTarget, z is set to the given value unscaled. x and y are kept for both
             // objects.
             Vector3 obj1Target = obj1.transform.localPosition;
-            obj1Target.z = sprite1;
+            obj1Target.z = obj1Z;
             obj1.transform.localPosition = obj1Target;
             Vector3 obj2Target = obj2.transform.localPosition;
-            obj2Target.z = sprite2;
+            obj2Target.z = obj2Z;
             obj2.transform.localPosition = obj2Target;
         }
     }
