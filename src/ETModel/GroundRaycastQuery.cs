@@ -79,16 +79,16 @@ namespace ETModel
             for (int seg = MaxContinuations; seg-- > 0 && remaining > RemainingEpsilon;)
             {
                 int count = fill(x, z, rayOriginY, remaining, samples);
-                float lowestY = 0f;
+                float deepestDrop = 0f;
                 int n = count > BufferSize ? BufferSize : count;
                 for (int i = 0; i < n; i++)
                 {
                     GroundSample sample = samples[i];
                     float dist = rayOriginY - sample.PointY;
-                    // lowestY ends as the largest drop below this segment's origin.
-                    if (dist > lowestY)
+                    // deepestDrop ends as the largest drop below this segment's origin.
+                    if (dist > deepestDrop)
                     {
-                        lowestY = dist;
+                        deepestDrop = dist;
                     }
                     if (sample.HasCollider && !sample.IsTrigger && sample.IsGround && (!found || sample.PointY > bestY))
                     {
@@ -106,7 +106,7 @@ namespace ETModel
                 // The new origin goes just past the deepest hit so that hit is not returned again.
                 // For example, origin 100 and deepest hit at 40 give advance 60.05, next origin
                 // 39.95, remaining 939.95.
-                float advance = lowestY + ContinuationPadding;
+                float advance = deepestDrop + ContinuationPadding;
                 rayOriginY -= advance;
                 remaining -= advance;
             }
