@@ -7,7 +7,7 @@ namespace ETModel
 {
 	public class LoginAnimation : MonoBehaviour
 	{
-		private List<Animator> animator = new List<Animator>();
+		private List<Animator> animators = new List<Animator>();
 
 
 		/// <summary>
@@ -19,14 +19,14 @@ namespace ETModel
 			Animator own = GetComponent<Animator>();
 			if (own != null)
 			{
-				animator.Add(own);
+				animators.Add(own);
 			}
 			for (int i = 0; i < transform.childCount; i++)
 			{
 				Animator ani = transform.GetChild(i).GetComponent<Animator>();
 				if (ani != null)
 				{
-					animator.Add(ani);
+					animators.Add(ani);
 				}
 			}
 			StartCoroutine(ChangeState());
@@ -39,7 +39,7 @@ namespace ETModel
 				// The integer overload of Random.Range excludes its maximum, so each wait is 4 to
 				// 7 whole seconds.
 				yield return new WaitForSeconds(UnityEngine.Random.Range(4 , 8));
-				foreach (var item in animator)
+				foreach (var item in animators)
 				{
 					item.SetTrigger("Smile");
 				}
