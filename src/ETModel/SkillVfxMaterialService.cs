@@ -205,7 +205,7 @@ namespace ETModel
             Material eff = source != null ? source : assigned;
             if (eff == null)
             {
-                Material empty = CreateFallbackClone(BlendAlpha);
+                Material empty = CreateFallbackMaterial(BlendAlpha);
                 if (empty != null)
                 {
                     lease.RegisterOwnedMaterial(empty);
@@ -225,7 +225,7 @@ namespace ETModel
                     return assigned;
                 }
 
-                Material clone = CloneImmutable(eff);
+                Material clone = CloneOrNull(eff);
                 if (clone == null)
                 {
                     // If cloning fails, the source is returned unmodified and unregistered, so the
@@ -239,12 +239,12 @@ namespace ETModel
                 return clone;
             }
 
-            Material urpClone = CloneImmutable(eff);
+            Material urpClone = CloneOrNull(eff);
             if (urpClone == null)
             {
                 // Cloning a broken material failed, so a plain Unlit fallback with the inferred
                 // blend stands in. The source textures and colors are not carried over.
-                Material fallback = CreateFallbackClone(InferBlendMode(eff, oldName));
+                Material fallback = CreateFallbackMaterial(InferBlendMode(eff, oldName));
                 if (fallback != null)
                 {
                     lease.RegisterOwnedMaterial(fallback);
@@ -420,20 +420,20 @@ namespace ETModel
 
                     if (!hasBase || isClippedWhite)
                     {
-                        Color drawnLike = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+                        Color halfGrey = new Color(0.5f, 0.5f, 0.5f, 0.5f);
                         if (clone.HasProperty("_BaseColor"))
                         {
-                            clone.SetColor("_BaseColor", drawnLike);
+                            clone.SetColor("_BaseColor", halfGrey);
                         }
 
                         if (clone.HasProperty("_Color"))
                         {
-                            clone.SetColor("_Color", drawnLike);
+                            clone.SetColor("_Color", halfGrey);
                         }
 
                         if (clone.HasProperty("_TintColor"))
                         {
-                            clone.SetColor("_TintColor", drawnLike);
+                            clone.SetColor("_TintColor", halfGrey);
                         }
                     }
                 }
@@ -973,7 +973,7 @@ namespace ETModel
         /// A material copy keeps the shader, properties and keywords. Any exception becomes null so
         /// callers can take their fallback path.
         /// </summary>
-        private static Material CloneImmutable(Material source)
+        private static Material CloneOrNull(Material source)
         {
             if (source == null)
             {
@@ -994,7 +994,7 @@ namespace ETModel
         /// Null when URP Particles/Unlit cannot be found. Otherwise a new white transparent
         /// material in the given blend mode.
         /// </summary>
-        private static Material CreateFallbackClone(float blend)
+        private static Material CreateFallbackMaterial(float blend)
         {
             EnsureShaders();
             Shader unlit = particlesUnlit != null ? particlesUnlit : Shader.Find(UrpParticlesUnlit);
