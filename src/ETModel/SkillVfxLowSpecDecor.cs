@@ -217,7 +217,7 @@ namespace ETModel
             }
 
             // Counts live for a single call, so each effect instance starts keeping from zero.
-            var kept = new Dictionary<string, int>(16);
+            var seenCounts = new Dictionary<string, int>(16);
             var resultTargets = new List<GameObject>(16);
             var resultMinLods = new List<byte>(16);
 
@@ -239,12 +239,12 @@ namespace ETModel
                     }
                     else
                     {
-                        // Kept counts are tracked per name plus start level. The '\0' separator
+                        // Seen counts are kept per name plus start level. The '\0' separator
                         // keeps the name and the level digits from running together.
                         string key = goName + '\0' + ((byte)rule.MinLod);
                         int count;
-                        if (!kept.TryGetValue(key, out count)) count = 0;
-                        kept[key] = count + 1;
+                        if (!seenCounts.TryGetValue(key, out count)) count = 0;
+                        seenCounts[key] = count + 1;
                         // Count is how many same-name objects were seen before this one, so with
                         // KeepCount 1 and three "yan" objects the counts are 0, 1 and 2, and only
                         // the second and third become targets.
