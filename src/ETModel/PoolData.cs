@@ -70,7 +70,7 @@ namespace ETModel
         /// 从池中移除指定对象
         /// </summary>
         /// <param name="id">cacheGameObject.GetInstanceID()</param>
-        public void Realese(int id)
+        public void Release(int id)
         {
             // The idle timer is not cancelled here.
             if (PoolList.ContainsKey(id))

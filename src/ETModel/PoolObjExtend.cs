@@ -15,7 +15,7 @@ namespace ETModel
         private const int IdleTtlMaxMs = 20000;
 
         /// <summary>登记了待机计时器的 instanceId → timerId；同一对象只有一个计时器 id，后续替换要先取消旧的。</summary>
-        private static Dictionary<int, long> destoryTimerDic = new Dictionary<int, long>();
+        private static Dictionary<int, long> destroyTimerDic = new Dictionary<int, long>();
 
         /// <summary>取消待机回收计时器（对象被取用时调用）</summary>
         /// <param name="self"></param>
@@ -23,11 +23,11 @@ namespace ETModel
         {
             // Does nothing when no idle timer is registered.
             int instanceId = self.GetInstanceID();
-            if (!destoryTimerDic.ContainsKey(instanceId))
+            if (!destroyTimerDic.ContainsKey(instanceId))
                 return;
-            long cacheTimerEventId = destoryTimerDic[instanceId];
+            long cacheTimerEventId = destroyTimerDic[instanceId];
             TimerComponent.Instance.RemoveTimer(cacheTimerEventId);
-            destoryTimerDic.Remove(instanceId);
+            destroyTimerDic.Remove(instanceId);
         }
 
         /// <summary>按默认时长 IdleTtlMs 登记待机回收计时器。</summary>
@@ -40,23 +40,23 @@ namespace ETModel
         /// <summary>登记待机回收计时器；到期时若对象仍在池中，
         /// 按 ResourcesComponent.ShouldRetainIdlePooled 续期或卸载。</summary>
         /// <param name="self">登记回收计时的实例</param>
-        /// <param name="desTime">延时毫秒数</param>
-        public static void UnUsingTime(this GameObject self, int desTime = IdleTtlMaxMs)
+        /// <param name="delayMs">延时毫秒数</param>
+        public static void UnUsingTime(this GameObject self, int delayMs = IdleTtlMaxMs)
         {
             // The default of IdleTtlMaxMs applies only to direct calls. UnUsing passes IdleTtlMs.
             int instanceId = self.GetInstanceID();
             GameObject capturedObj = self;
             int capturedId = instanceId;
             // 重复登记：先撤销旧的那条离池回调，再登记新的，保证无孤儿 timer
-            if (destoryTimerDic.ContainsKey(instanceId))
+            if (destroyTimerDic.ContainsKey(instanceId))
             {
-                TimerComponent.Instance.RemoveTimer(destoryTimerDic[instanceId]);
-                destoryTimerDic.Remove(instanceId);
+                TimerComponent.Instance.RemoveTimer(destroyTimerDic[instanceId]);
+                destroyTimerDic.Remove(instanceId);
             }
             // A destroyed object compares as null. An object taken out has InPool false and is
             // left alone. A retained name is re-armed for IdleTtlMs on each expiry for as long as
             // ShouldRetainIdlePooled holds.
-            Timer timer = TimerComponent.Instance.RegisterTimeCallback(desTime, new Action(() =>
+            Timer timer = TimerComponent.Instance.RegisterTimeCallback(delayMs, new Action(() =>
             {
                 if (capturedObj == null)
                     return;
@@ -72,21 +72,21 @@ namespace ETModel
                 }
                 UnLoad(capturedObj);
             }));
-            destoryTimerDic[instanceId] = timer.Id;
+            destroyTimerDic[instanceId] = timer.Id;
         }
 
         /// <summary>把已登记计时器的 GameObject 交给 ResourcesComponent 销毁</summary>
-        /// <param name="desobj">待销毁的 GameObject</param>
-        public static void UnLoad(GameObject desobj)
+        /// <param name="obj">待销毁的 GameObject</param>
+        public static void UnLoad(GameObject obj)
         {
             // Only objects with a registered entry are destroyed. The entry is removed before
             // handing off, so a repeat call does nothing.
-            if (desobj == null) return;
-            int instanceId = desobj.GetInstanceID();
-            if (!destoryTimerDic.ContainsKey(instanceId))
+            if (obj == null) return;
+            int instanceId = obj.GetInstanceID();
+            if (!destroyTimerDic.ContainsKey(instanceId))
                 return;
-            destoryTimerDic.Remove(instanceId);
-            ResourcesComponent.Instance.DestoryGameObject(desobj, instanceId);
+            destroyTimerDic.Remove(instanceId);
+            ResourcesComponent.Instance.DestoryGameObject(obj, instanceId);
         }
     }
 }

@@ -553,7 +553,7 @@ namespace ETModel
                 ownedPooled.DisposeOwnedRuntimeMaterials();
             }
             UnityEngine.Object.Destroy(obj);
-            pool.Realese(id);
+            pool.Release(id);
         }
 
 
