@@ -305,13 +305,13 @@ namespace ETModel
                 return;
             EnsureCaches();
             lowSpecDecorBuilt = true;
-            GameObject[] selfObj;
+            GameObject[] decorTargets;
             byte[] minLod;
             SkillVfxLowSpecDecor.ResolveTargets(
                 this.gameObject != null ? this.gameObject.name : null,
                 renderers, particles, trails,
-                out selfObj, out minLod);
-            lowSpecDecorTargets = selfObj;
+                out decorTargets, out minLod);
+            lowSpecDecorTargets = decorTargets;
             lowSpecDecorMinLod = minLod;
             // Empty targets null every array, so ApplyLowSpecDecor returns early.
             if (lowSpecDecorTargets == null || lowSpecDecorTargets.Length == 0)
