@@ -77,9 +77,9 @@ namespace ETModel
         {
             // Timing and logging run only for names containing "MainCanvas", matched
             // case-insensitively. Every other load skips the stopwatches.
-            bool catCanvasAmbient = !string.IsNullOrEmpty(abName)
+            bool isMainCanvas = !string.IsNullOrEmpty(abName)
                 && abName.IndexOf("MainCanvas", StringComparison.OrdinalIgnoreCase) >= 0;
-            System.Diagnostics.Stopwatch catTotal = catCanvasAmbient
+            System.Diagnostics.Stopwatch totalWatch = isMainCanvas
                 ? System.Diagnostics.Stopwatch.StartNew()
                 : null;
 
@@ -90,20 +90,20 @@ namespace ETModel
                 var pooled = TryTakePooled(assetName);
                 if (pooled != null)
                 {
-                    if (catCanvasAmbient)
+                    if (isMainCanvas)
                         Debug.Log("[LOAD PERF] MAIN_CANVAS_ASSET_LOAD_MS pooled=1 ms=0");
                     return pooled;
                 }
 
             }
 
-            System.Diagnostics.Stopwatch catLoadBundle = catCanvasAmbient
+            System.Diagnostics.Stopwatch loadBundleWatch = isMainCanvas
                 ? System.Diagnostics.Stopwatch.StartNew()
                 : null;
             AssetBundleComponent.Instance.LoadBundle(bundleName);
             GameObject bundleGo = AssetBundleComponent.Instance.GetAsset(bundleName, assetName) as GameObject;
-            if (catLoadBundle != null)
-                catLoadBundle.Stop();
+            if (loadBundleWatch != null)
+                loadBundleWatch.Stop();
             if (bundleGo == null)
             {
                 Log.Error($"ResourcesComponent.LoadGameObject: asset not found  bundle:{bundleName}  asset:{assetName}");
@@ -111,27 +111,27 @@ namespace ETModel
                 // checkout is counted.
                 return null;
             }
-            System.Diagnostics.Stopwatch catInst = catCanvasAmbient
+            System.Diagnostics.Stopwatch instantiateWatch = isMainCanvas
                 ? System.Diagnostics.Stopwatch.StartNew()
                 : null;
             GameObject obj = GameObject.Instantiate(bundleGo, this.resourceRoot);
-            if (catInst != null)
-                catInst.Stop();
+            if (instantiateWatch != null)
+                instantiateWatch.Stop();
             // Instantiate appends "(Clone)". Resetting the name matters because RecycleGameObject
             // keys the pool by gobj.name, and a different name would land in a different pool.
             obj.name = assetName;
             NoteCheckout(assetName);
 
-            if (catCanvasAmbient)
+            if (isMainCanvas)
             {
                 Debug.Log(
-                    $"[LOAD PERF] MAIN_CANVAS_ASSET_LOAD_MS LoadBundle+GetAsset ms={(catLoadBundle != null ? catLoadBundle.ElapsedMilliseconds : 0)} bundle={bundleName}");
+                    $"[LOAD PERF] MAIN_CANVAS_ASSET_LOAD_MS LoadBundle+GetAsset ms={(loadBundleWatch != null ? loadBundleWatch.ElapsedMilliseconds : 0)} bundle={bundleName}");
                 Debug.Log(
-                    $"[LOAD PERF] MAIN_CANVAS_INSTANTIATE_MS ms={(catInst != null ? catInst.ElapsedMilliseconds : 0)}");
-                if (catTotal != null)
+                    $"[LOAD PERF] MAIN_CANVAS_INSTANTIATE_MS ms={(instantiateWatch != null ? instantiateWatch.ElapsedMilliseconds : 0)}");
+                if (totalWatch != null)
                 {
-                    catTotal.Stop();
-                    Debug.Log($"[LOAD PERF] MAIN_CANVAS LoadGameObject TOTAL ms={catTotal.ElapsedMilliseconds}");
+                    totalWatch.Stop();
+                    Debug.Log($"[LOAD PERF] MAIN_CANVAS LoadGameObject TOTAL ms={totalWatch.ElapsedMilliseconds}");
                 }
             }
 
