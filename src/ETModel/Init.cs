@@ -22,7 +22,7 @@ namespace ETModel
         public bool IsAsync;
 
         public GameObject tipsItem;
-        private bool _updateSucessed;
+        private bool _updateSucceeded;
         private bool _coreInitialized;
         private bool _astarAdded;
         private bool _pipelineRunning;
@@ -43,19 +43,19 @@ namespace ETModel
         /// RunUpdatePipeline loads the hotfix code only if this flag is true once the download
         /// finishes. Setting true again is a no-op, and false always clears it.
         /// </summary>
-        public void SetUpdateSucess(bool bSucess)
+        public void SetUpdateSucess(bool success)
         {
-            if (bSucess)
+            if (success)
             {
-                if (_updateSucessed)
+                if (_updateSucceeded)
                 {
                     return;
                 }
-                _updateSucessed = true;
+                _updateSucceeded = true;
             }
             else
             {
-                _updateSucessed = false;
+                _updateSucceeded = false;
             }
         }
 
@@ -317,9 +317,9 @@ namespace ETModel
                 }
                 // On this path the running flag is cleared, but the stage stays CheckingVersion
                 // and no tip is shown.
-                if (!ok || !_updateSucessed)
+                if (!ok || !_updateSucceeded)
                 {
-                    Debug.LogWarning("[BOOT_STALL] pipeline aborted ok=" + ok + " updateSuccess=" + _updateSucessed + " gen=" + generation + " stage=" + _bootStage);
+                    Debug.LogWarning("[BOOT_STALL] pipeline aborted ok=" + ok + " updateSuccess=" + _updateSucceeded + " gen=" + generation + " stage=" + _bootStage);
                     _pipelineRunning = false;
                     return;
                 }
