@@ -6,7 +6,7 @@ namespace ETModel
 {
 	public sealed class NetworkComponent : Component, IAwake, IUpdate
 	{
-		private NetService Serveice;
+		private NetService service;
 
 		public static NetworkComponent Instance { get; private set; }
 
@@ -20,15 +20,15 @@ namespace ETModel
 			// static.
 			Instance = this;
 
-			this.Serveice = new NetService(2);
+			this.service = new NetService(2);
 			this.MessagePacker = new ProtobufPacker();
 		}
 
 		public void Update()
 		{
 			// Guards against ticks that arrive before Awake has created the service.
-			if (this.Serveice==null) { return; }
-			this.Serveice.Update();
+			if (this.service==null) { return; }
+			this.service.Update();
 		}
 
 		// 收到协议消息调用
@@ -55,7 +55,7 @@ namespace ETModel
 		// 创建一个ETModel层的Session
 		public Session ConnectSession(string address)
 		{
-			var channel = this.Serveice.ConnectChannel(address);
+			var channel = this.service.ConnectChannel(address);
 			Session session = ObjectFactory.CreateWithParent<Session,NetChannel>(this, channel, true);
 			// Registered before Start, so read and error callbacks can find the session by Id.
 			this.sessions.Add(session.Id, session);
@@ -76,7 +76,7 @@ namespace ETModel
 			{
 				session.Dispose();
 			}
-			this.Serveice.Dispose();
+			this.service.Dispose();
 		}
 	}
 }
