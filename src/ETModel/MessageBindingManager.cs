@@ -8,7 +8,7 @@ namespace ETModel
 	/// </summary>
 	public static class MessageBindingManager
 	{
-		public static void BindingMessageRquest()
+		public static void BindingMessageRequest()
 		{
 		}
 

@@ -29,7 +29,7 @@ namespace ETModel
 
 			typeMessagesRequest.Clear();
 
-			MessageBindingManager.BindingMessageRquest();
+			MessageBindingManager.BindingMessageRequest();
 			MessageBindingManager.BindingMessageResponse();
 		}
 
