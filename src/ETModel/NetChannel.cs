@@ -39,7 +39,7 @@ namespace ETModel
 
 		public bool IsDisposed { get; private set; }
 
-		public bool isconnected
+		public bool IsConnected
 		{
 			get
 			{

@@ -36,7 +36,7 @@ namespace ETModel
 		{
 			get
 			{
-				return this.channel != null && !this.channel.IsDisposed && this.channel.isconnected;
+				return this.channel != null && !this.channel.IsDisposed && this.channel.IsConnected;
 			}
 		}
 
