@@ -44,7 +44,6 @@ namespace ETModel
 		{
 			this.channel = channel;
 
-			long id = this.Id;
 			// A channel error removes the session from NetworkComponent, which also disposes it.
 			this.channel.ErrorCallback += this.NetworkRemove;
 			this.channel.ReadCallback += this.OnRead;
@@ -52,8 +51,7 @@ namespace ETModel
 
 		public void NetworkRemove(NetChannel nc, int error)
 		{
-			long id = this.Id;
-			NetworkComponent.Instance.Remove(id);
+			NetworkComponent.Instance.Remove(this.Id);
 		}
 
 		public override void Dispose()
@@ -99,7 +97,7 @@ namespace ETModel
 			}
 			catch (Exception ex)
 			{
-				Log.Error((object) ex);
+				Log.Error(ex);
 			}
 		}
 
@@ -203,7 +201,7 @@ namespace ETModel
 				case 2:
 				{
 					uint len = ReadRawVarint32(buf, stream);
-					stream.Position += (long)len;
+					stream.Position += len;
 					break;
 				} // length-prefixed
 				case 5: stream.Position += 4; break;         // fixed32
