@@ -131,8 +131,8 @@ namespace ETModel
 
 				// Throws for an opcode with no bound response type, which falls into the catch
 				// below and drops the session.
-				object responseType = OpcodeTypeComponent.Instance.GetTypeInstanceByResponse(opcode);
-				message = NetworkComponent.Instance.MessagePacker.DeserializeFrom(responseType, memoryStream);
+				object prototype = OpcodeTypeComponent.Instance.GetTypeInstanceByResponse(opcode);
+				message = NetworkComponent.Instance.MessagePacker.DeserializeFrom(prototype, memoryStream);
 			}
 			catch (Exception e)
 			{
