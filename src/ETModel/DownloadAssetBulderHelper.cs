@@ -61,15 +61,15 @@ namespace ETModel
                     using (BundleDownloaderComponent bundleDownloaderComponent = Game.Scene.AddComponent<BundleDownloaderComponent>())
                     {
                         bundleDownloaderComponent.BindGeneration(gen);
-                        BootRequestFailureKind vf = await bundleDownloaderComponent.StartAsync();
+                        BootRequestFailureKind versionResult = await bundleDownloaderComponent.StartAsync();
                         if (Init.instance == null || Init.instance.BootGeneration != gen)
                         {
                             Debug.LogWarning("[BOOT_STALL] gen mismatch after version stage gen=" + gen);
                             return false;
                         }
-                        if (vf != BootRequestFailureKind.Success)
+                        if (versionResult != BootRequestFailureKind.Success)
                         {
-                            Init.instance.OnBootFailed(vf, 0);
+                            Init.instance.OnBootFailed(versionResult, 0);
                             return false;
                         }
 
@@ -79,16 +79,16 @@ namespace ETModel
                             // LoadingBegin and LoadingFinish bracket only the download, and only
                             // when one is needed.
                             Game.System.Run("LoadingBegin");
-                            BootRequestFailureKind dl = await bundleDownloaderComponent.DownloadAsync();
+                            BootRequestFailureKind downloadResult = await bundleDownloaderComponent.DownloadAsync();
                             Game.System.Run("LoadingFinish");
                             if (Init.instance == null || Init.instance.BootGeneration != gen)
                             {
                                 Debug.LogWarning("[BOOT_STALL] gen mismatch after download gen=" + gen);
                                 return false;
                             }
-                            if (dl != BootRequestFailureKind.Success)
+                            if (downloadResult != BootRequestFailureKind.Success)
                             {
-                                Init.instance.OnBootFailed(dl, 0);
+                                Init.instance.OnBootFailed(downloadResult, 0);
                                 return false;
                             }
                         }
