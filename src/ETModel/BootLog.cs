@@ -50,7 +50,7 @@ namespace ETModel
 
             var codePath = Path.Combine(PathHelper.AppHotfixResPath, "code.assetbundle");
             var versionPath = Path.Combine(PathHelper.AppHotfixResPath, "Version.txt");
-            var localSmCode = Path.Combine(Application.streamingAssetsPath, "code.assetbundle");
+            var streamingCodePath = Path.Combine(Application.streamingAssetsPath, "code.assetbundle");
             sb.Append("persistent_code_exists=").Append(File.Exists(codePath));
             // The size is read only when the file exists. Any error reading it is swallowed so the
             // report is still logged.
@@ -65,7 +65,7 @@ namespace ETModel
             }
             sb.AppendLine();
             sb.Append("persistent_version_exists=").Append(File.Exists(versionPath)).AppendLine();
-            sb.Append("streaming_code_File.Exists=").Append(File.Exists(localSmCode)).AppendLine();
+            sb.Append("streaming_code_File.Exists=").Append(File.Exists(streamingCodePath)).AppendLine();
             sb.Append("HasLocalStreamingAssetsManifest=").Append(DownloadAssetBulderHelper.HasLocalStreamingAssetsManifest()).AppendLine();
 
             // The CDN lines are added only once the global config is loaded; early fatals omit
