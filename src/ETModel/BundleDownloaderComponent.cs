@@ -23,7 +23,7 @@ namespace ETModel
         public string downloadingBundle;
         public UnityWebRequestAsync webRequest;
         private Slider slider;
-        private Text text_bfb;
+        private Text text_percent;
         private Text text_download_size;
         private MonoReference reference;
         private GameObject DownLoadParent;
@@ -61,7 +61,7 @@ namespace ETModel
                     GameObject sliderObj = reference.GetGameObject("Slider");
                     if (sliderObj != null)
                         slider = sliderObj.GetComponent<Slider>();
-                    text_bfb = reference.GetText("Handle");
+                    text_percent = reference.GetText("Handle");
                     text_download_size = reference.GetText("tips");
                 }
             }
@@ -530,8 +530,8 @@ namespace ETModel
         {
             if (slider != null)
                 slider.value = Progress;
-            if (text_bfb != null)
-                text_bfb.text = ((int)((slider != null ? slider.value : 0f) * 100)) + "%";
+            if (text_percent != null)
+                text_percent.text = ((int)((slider != null ? slider.value : 0f) * 100)) + "%";
             if (text_download_size == null)
                 return;
 
