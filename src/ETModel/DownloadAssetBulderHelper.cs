@@ -162,9 +162,7 @@ namespace ETModel
             {
                 using (UnityWebRequestAsync request = ObjectFactory.Create<UnityWebRequestAsync>(true))
                 {
-                    string uri = string.Empty;
-                    uri=$"{Init.instance.abResUrl}/PC/Version.txt";
-                    await request.DownloadAsync(uri);
+                    await request.DownloadAsync($"{Init.instance.abResUrl}/PC/Version.txt");
                     return JsonHelper.FromJson<VersionInfo>(request.Request.downloadHandler.text);
                 }
             }
