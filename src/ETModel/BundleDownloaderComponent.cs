@@ -223,8 +223,7 @@ namespace ETModel
                 {
                     if (remoteVersionConfig.FileInfoDict.ContainsKey(abName))
                     {
-                        long size = remoteVersionConfig.FileInfoDict[abName].Size;
-                        AlreadyDownloadBytes += size;
+                        AlreadyDownloadBytes += remoteVersionConfig.FileInfoDict[abName].Size;
                     }
                 }
                 return AlreadyDownloadBytes * 1f / TotalSize;
