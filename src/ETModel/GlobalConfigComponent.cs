@@ -24,8 +24,7 @@ namespace ETModel
         {
             // Instance is set before parsing, so it exists even if parsing throws.
             Instance = this;
-            var s = ConfigHelper.GetGlobal();
-            this.GlobalProto = JsonHelper.FromJson<GlobalProto>(s);
+            this.GlobalProto = JsonHelper.FromJson<GlobalProto>(ConfigHelper.GetGlobal());
         }
     }
 }
