@@ -175,7 +175,7 @@ namespace ETModel
         /// Returns the raw response body. Errors are rethrown wrapped, with the cause kept as
         /// InnerException.
         /// </summary>
-        public static async Task<string> LoadIngotShopInfoAsynac(string versionUrl)
+        public static async Task<string> LoadIngotShopInfoAsynac(string url)
         {
             try
             {
@@ -183,13 +183,13 @@ namespace ETModel
                 {
                     Debug.Log(GlobalConfigComponent.Instance.GlobalProto.GetUrl() ?? "");
 
-                    await request.DownloadAsync(versionUrl);
+                    await request.DownloadAsync(url);
                     return request.Request.downloadHandler.text;  
                 }
             }
             catch (Exception ex)
             {
-                throw new Exception($"url: {versionUrl}", ex);
+                throw new Exception($"url: {url}", ex);
             }
         }
 
