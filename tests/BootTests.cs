@@ -32,7 +32,7 @@ namespace ETHotfix
 namespace Tests
 {
 	/// <summary>
-	/// J1-J5 and the boot cache: Init booting against the content server stand-in on a free loopback
+	/// The boot and its cache: Init booting against the content server stand-in on a free loopback
 	/// port (named by a GlobalProto in the editor's Resources folder under the test's data root).
 	/// </summary>
 	[Collection("Engine")]
@@ -154,7 +154,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J1_BootDownloadsVerifiedCodeAndStartsTheHotfix()
+		public void BootDownloadsVerifiedCodeAndStartsTheHotfix()
 		{
 			string md5 = this.Publish("1");
 			this.Serve();
@@ -172,7 +172,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_SameVersionTakesTheFastPath_NewVersionDeletesStaleFilesAndKeepsMatchingOnes()
+		public void SameVersionTakesTheFastPath_NewVersionDeletesStaleFilesAndKeepsMatchingOnes()
 		{
 			this.Publish("1");
 			this.Serve();
@@ -191,7 +191,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_ServerDownFailsWithTheRetryTip_RetryAfterTheServerStartsEndsReady()
+		public void ServerDownFailsWithTheRetryTip_RetryAfterTheServerStartsEndsReady()
 		{
 			this.Publish("1");
 			ETModel.Init init = this.NewInit();
@@ -213,7 +213,7 @@ namespace Tests
 		[InlineData("http", VersionTip)]
 		[InlineData("md5", "Tài nguyên tải về không hợp lệ. Vui lòng thử lại.")]
 		[InlineData("hotfix", "Không thể tải phiên bản game. Vui lòng thử lại.")]
-		public void J2_EachFailureKindEndsFailedWithItsTipAndNoCompleteMarker(string kind, string expectedTip)
+		public void EachFailureKindEndsFailedWithItsTipAndNoCompleteMarker(string kind, string expectedTip)
 		{
 			this.Publish("1", kind == "hotfix" ? Encoding.UTF8.GetBytes("not a bundle") : null, kind == "md5" ? new string('0', 32) : null);
 			if (kind == "http")
@@ -234,7 +234,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_RetryAfterABundleWithoutTheHotfixReadsTheNewBundle()
+		public void RetryAfterABundleWithoutTheHotfixReadsTheNewBundle()
 		{
 			MemoryStream empty = new MemoryStream();
 			using (ZipArchive zip = new ZipArchive(empty, ZipArchiveMode.Create, true))
@@ -256,7 +256,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_ARunSupersededByARetryDropsItsResult()
+		public void ARunSupersededByARetryDropsItsResult()
 		{
 			this.Publish("1");
 			TcpListener slow = new TcpListener(IPAddress.Loopback, 0);
@@ -297,7 +297,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J4_InitForwardsFramesToQueuedWorkTheHotfixAndGameSystem()
+		public void InitForwardsFramesToQueuedWorkTheHotfixAndGameSystem()
 		{
 			ETModel.Init init = this.NewInit();
 			Run(init);
@@ -340,7 +340,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J5_TextRequestsForTheHotfixAndTheirFailureKinds()
+		public void TextRequestsForTheHotfixAndTheirFailureKinds()
 		{
 			this.Serve();
 			Directory.CreateDirectory(this.Cdn);
@@ -380,7 +380,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24_BootLogFatalReportsTheCacheConfigAndException()
+		public void BootLogFatalReportsTheCacheConfigAndException()
 		{
 			Game.Scene.AddComponent<GlobalConfigComponent>();
 

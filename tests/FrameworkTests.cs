@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J6-J9: components on Game.Scene driven by Game.System, events and the joystick's broadcasts,
+	/// Components on Game.Scene driven by Game.System, events and the joystick's broadcasts,
 	/// timers on frame time, ETTask/ETVoid and the main-thread synchronization context; then the rules
 	/// they rest on (dispose twice, removal inside a timer callback).
 	/// </summary>
@@ -49,7 +49,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J6_Components_AwakeWithArguments_TickUntilRemoved()
+		public void Components_AwakeWithArguments_TickUntilRemoved()
 		{
 			GameObject host = new GameObject("Init");
 			MonoBehaviour behaviour = host.AddComponent<HostBehaviour>();
@@ -81,7 +81,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J7_Run_ReachesHandlers_AndAnUnknownIdDoesNothing()
+		public void Run_ReachesHandlers_AndAnUnknownIdDoesNothing()
 		{
 			Game.System.AddTypes(DLLType.Model, typeof(FrameworkTests).Assembly);
 			AddHandler.Sum = 0;
@@ -93,7 +93,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J7_JoystickBroadcasts_ReachListeners()
+		public void JoystickBroadcasts_ReachListeners()
 		{
 			Camera camera = new GameObject("Camera").AddComponent<Camera>();
 			camera.orthographic = true;
@@ -141,7 +141,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_Timers_FireAfterTheirTime_AndNotAfterRemoval()
+		public void Timers_FireAfterTheirTime_AndNotAfterRemoval()
 		{
 			Game.Scene.AddComponent<TimerComponent>();
 			int fired = 0;
@@ -199,7 +199,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public async Task J9_ETTask_ResultAndException_ThroughAwait()
+		public async Task ETTask_ResultAndException_ThroughAwait()
 		{
 			ETTaskCompletionSource gate = new ETTaskCompletionSource();
 			ETTask<int> sum = AddAfter(gate.Task, 41);
@@ -220,7 +220,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J9_ContinuationsFromAnotherThread_RunOnUpdate()
+		public void ContinuationsFromAnotherThread_RunOnUpdate()
 		{
 			SynchronizationContext previous = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(OneThreadSynchronizationContext.Instance);

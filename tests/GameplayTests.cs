@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J16-J18 and J21: creatures, path finding, audio and the prefab behaviours, each driven through
+	/// Creatures, path finding, audio and the prefab behaviours, each driven through
 	/// the stand-in host's frames and messages under its own temp data root.
 	/// </summary>
 	[Collection("Engine")]
@@ -93,10 +93,10 @@ namespace Tests
 			return probe.GetCurrentAnimatorStateInfo(0).fullPathHash;
 		}
 
-		// ---------- J16 creatures ----------
+		// ---------- creatures ----------
 
 		[Fact]
-		public void J16_AddBio_MovesFadesInDiesAndIsCulled()
+		public void AddBio_MovesFadesInDiesAndIsCulled()
 		{
 			Bundle("fish", "Fish.prefab");
 			AssetBundleComponent.Instance.LoadBundle("fish");
@@ -127,7 +127,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_FollowPlayer_GroundMove_RemoveBiosAndClearAll()
+		public void FollowPlayer_GroundMove_RemoveBiosAndClearAll()
 		{
 			Bundle("fish", "Fish.prefab");
 			Bundle("shark", "Shark.prefab");
@@ -164,7 +164,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_EachStepMovesEveryLiveCreatureOnceAndCullsAllThatLeft()
+		public void EachStepMovesEveryLiveCreatureOnceAndCullsAllThatLeft()
 		{
 			Bundle("fish", "Fish.prefab");
 			BiosAi ai = Game.Scene.AddComponent<BiosAi>();
@@ -189,7 +189,7 @@ namespace Tests
 			Assert.Equal(height, follower.position.y, 3);
 		}
 
-		// ---------- J17 path finding ----------
+		// ---------- path finding ----------
 
 		private static List<AstarNode> FindPath(int sx, int sz, int tx, int tz)
 		{
@@ -204,7 +204,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J17_AstarOnMapJsonCreateGrid_GoesRoundTheWall_EmptyWhenUnreachable()
+		public void AstarOnMapJsonCreateGrid_GoesRoundTheWall_EmptyWhenUnreachable()
 		{
 			// A 6 x 5 grid saved by the map tool: a wall at x 2 open only at z 4; cell (5, 0) walled in.
 			EngineHost.ActiveSceneName = "Arena";
@@ -240,7 +240,7 @@ namespace Tests
 			Assert.Equal(new Vector3(7, 0, 9), grid.GetNode(3, 4).ToVector3());
 		}
 
-		// ---------- J18 audio ----------
+		// ---------- audio ----------
 
 		private static AudioComponent Audio()
 		{
@@ -250,7 +250,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J18_Banks_PlayTheNamedClipOnTheRightSource_MissingBankOrClipPlaysNothing()
+		public void Banks_PlayTheNamedClipOnTheRightSource_MissingBankOrClipPlaysNothing()
 		{
 			Bank("SkillSound", "Fire");
 			Bank("RoleAction", "Jump", "opendoor1");
@@ -300,7 +300,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J18_BackgroundAudio_AudioPlay_WalkAndDoorSounds()
+		public void BackgroundAudio_AudioPlay_WalkAndDoorSounds()
 		{
 			GameObject host = Go("Bg");
 			host.SetActive(false);
@@ -357,10 +357,10 @@ namespace Tests
 			Assert.Equal(3, audio.SingleAudioSource.PlayLog.Count);
 		}
 
-		// ---------- J21 prefab behaviours ----------
+		// ---------- prefab behaviours ----------
 
 		[Fact]
-		public void J21_HideJoystickOnPC_HidesTheJoystickOnceItExists()
+		public void HideJoystickOnPC_HidesTheJoystickOnceItExists()
 		{
 			HideJoystickOnPC hider = Go("Ui").AddComponent<HideJoystickOnPC>();
 			Frames(0.04f);
@@ -371,7 +371,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_FollowBack_CopiesTheTargetsMoves()
+		public void FollowBack_CopiesTheTargetsMoves()
 		{
 			GameObject back = Go("Back");
 			GameObject rider = Go("Rider");
@@ -386,7 +386,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_FollowGameObject_RehangsBip01_AndReachesTheTarget()
+		public void FollowGameObject_RehangsBip01_AndReachesTheTarget()
 		{
 			GameObject npc = Go("Npc");
 			GameObject model = Go("Model", npc, typeof(Animator));
@@ -404,7 +404,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_GameObjectMove_TweensOnEnable()
+		public void GameObjectMove_TweensOnEnable()
 		{
 			GameObject go = Go("Mover");
 			go.SetActive(false);
@@ -417,7 +417,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_LianLeiZhouSkill_MovesCopies_ThenShowsTheRealOnesAndDropsItsBody()
+		public void LianLeiZhouSkill_MovesCopies_ThenShowsTheRealOnesAndDropsItsBody()
 		{
 			GameObject qian = Go("Qian"), hou = Go("Hou"), qianShow = Go("QianShow"), houShow = Go("HouShow");
 			new LianLeiZhouSkill(qian, hou, 1, 1, qianShow, houShow);
@@ -432,7 +432,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_LoginAnimation_SmilesWithinEightSeconds()
+		public void LoginAnimation_SmilesWithinEightSeconds()
 		{
 			GameObject face = Go("Face", null, typeof(Animator));
 			GameObject child = Go("Child", face, typeof(Animator));
@@ -442,7 +442,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_AnimationEvents_ReachTheirDelegates()
+		public void AnimationEvents_ReachTheirDelegates()
 		{
 			GameObject go = Go("Role");
 			MonoAnimatorProxy proxy = go.AddComponent<MonoAnimatorProxy>();
@@ -462,7 +462,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_RotateSelf_TurnsEachFrame()
+		public void RotateSelf_TurnsEachFrame()
 		{
 			GameObject go = Go("Fan");
 			go.AddComponent<RotateSelf>().eulers = new Vector3(0, 10, 0);
@@ -480,7 +480,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_MeteorStormRandomizer_ShowsAtLeastMinAndSpreadsThem()
+		public void MeteorStormRandomizer_ShowsAtLeastMinAndSpreadsThem()
 		{
 			GameObject storm = Go("Storm");
 			storm.SetActive(false);
@@ -497,7 +497,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_ObscureHiding_FadesTheRoofWhileTheRoleIsInside()
+		public void ObscureHiding_FadesTheRoofWhileTheRoleIsInside()
 		{
 			ObscureHiding.playerInside = false;
 			GameObject roof = Go("RoofMesh", null, typeof(MeshRenderer));
@@ -520,7 +520,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_SweepEffectDriver_SweepsThenPauses()
+		public void SweepEffectDriver_SweepsThenPauses()
 		{
 			Material mat = new Material(Shader.Find("Universal Render Pipeline/Lit"));
 			SweepEffectDriver driver = Go("Sweep").AddComponent<SweepEffectDriver>();
@@ -539,7 +539,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_EffZhaohuanShehunzhou_FliesAlongTheCurveToAboveTheTarget()
+		public void EffZhaohuanShehunzhou_FliesAlongTheCurveToAboveTheTarget()
 		{
 			GameObject effect = Go("Effect");
 			Eff_zhaohuan_shehunzhou fly = effect.AddComponent<Eff_zhaohuan_shehunzhou>();
@@ -558,7 +558,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_SkinRendererSort_And_ShadowShaderReplacement()
+		public void SkinRendererSort_And_ShadowShaderReplacement()
 		{
 			GameObject weapon = Go("Weapon", null, typeof(SkinnedMeshRenderer));
 			weapon.AddComponent<SkinRendererSort>();
@@ -572,7 +572,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_MoveComponent_WalksWithTheAxes()
+		public void MoveComponent_WalksWithTheAxes()
 		{
 			Go("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 			GameObject hero = Go("Hero", null, typeof(CharacterController));
@@ -587,7 +587,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_ShowmapsName_FadesInHoldsFadesOut_ThenDropsTheBanner()
+		public void ShowmapsName_FadesInHoldsFadesOut_ThenDropsTheBanner()
 		{
 			GameObject banner = Go("Banner");
 			GameObject title = Go("Title", banner, typeof(Image));
@@ -601,7 +601,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_HQTest_RightClickHangsThePartAndSyncsItsAnimator()
+		public void HQTest_RightClickHangsThePartAndSyncsItsAnimator()
 		{
 			GameObject body = Go("Body", null, typeof(Animator));
 			body.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
@@ -623,7 +623,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_Trigger_ForwardsContactsToTriggerEvent()
+		public void Trigger_ForwardsContactsToTriggerEvent()
 		{
 			TriggerEvent hub = Go("Hub").AddComponent<TriggerEvent>();
 			List<string> seen = new List<string>();
@@ -641,7 +641,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_UGUITriggerProxy_RelaysPointerEvents()
+		public void UGUITriggerProxy_RelaysPointerEvents()
 		{
 			UGUITriggerProxy proxy = Go("Button", null, typeof(RectTransform)).AddComponent<UGUITriggerProxy>();
 			List<string> seen = new List<string>();
@@ -660,7 +660,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_RecyclingListViewItem_KeepsItsRow()
+		public void RecyclingListViewItem_KeepsItsRow()
 		{
 			RecyclingListView list = Go("List").AddComponent<RecyclingListView>();
 			RecyclingListViewItem item = Go("Row", null, typeof(RectTransform)).AddComponent<RecyclingListViewItem>();
@@ -671,7 +671,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_HumanFaceBody_CallbackByNameReachesTheListener()
+		public void HumanFaceBody_CallbackByNameReachesTheListener()
 		{
 			HumanFaceBodyComponent face = Go("AliComponent").AddComponent<HumanFaceBodyComponent>();
 			string got = null;
@@ -682,7 +682,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_MyEnhancedScrollerDelegate_FeedsTheScroller()
+		public void MyEnhancedScrollerDelegate_FeedsTheScroller()
 		{
 			GameObject go = Go("Scroller", null, typeof(EnhancedScroller));
 			MyEnhancedScrollerDelegate feeder = go.AddComponent<MyEnhancedScrollerDelegate>();

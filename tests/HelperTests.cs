@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J20 (ground query), J13 (graphics settings) and J24 (the small helpers), on the stand-in host.
+	/// The ground query, the graphics settings and the small helpers, on the stand-in host.
 	/// </summary>
 	[Collection("Engine")]
 	public class HelperTests : IDisposable

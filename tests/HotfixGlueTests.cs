@@ -13,7 +13,7 @@ using AppDomain = ILRuntime.Runtime.Enviorment.AppDomain;
 namespace Tests
 {
 	/// <summary>
-	/// J22 and J23: the generated bindings registered by CLRBindings.Initialize and called on the
+	/// The generated bindings registered by CLRBindings.Initialize and called on the
 	/// stand-in's interpreter stack, and the adaptors built on AdaptHelper and MyAdaptor.
 	/// </summary>
 	[Collection("Engine")]
@@ -44,7 +44,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J22_RedirectionsCalledOnTheStackReachTheProjectMembers()
+		public void RedirectionsCalledOnTheStackReachTheProjectMembers()
 		{
 			AppDomain app = InitializedDomain();
 			ILIntepreter intp = new ILIntepreter(app);
@@ -105,7 +105,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J22_PrimitiveArgumentsAreReadInlineFromTheirSlots()
+		public void PrimitiveArgumentsAreReadInlineFromTheirSlots()
 		{
 			ILIntepreter intp = new ILIntepreter(InitializedDomain());
 
@@ -128,7 +128,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_DisposableAdaptorCallsTheScriptDispose()
+		public void DisposableAdaptorCallsTheScriptDispose()
 		{
 			AppDomain app = ScriptDomain();
 			ILTypeInstance script = app.Instantiate("Tests.ScriptDisposable");
@@ -141,7 +141,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_GetMethodMatchesNameAndCountAndCachesTheHit()
+		public void GetMethodMatchesNameAndCountAndCachesTheHit()
 		{
 			AppDomain app = ScriptDomain();
 			ILTypeInstance script = app.Instantiate("Tests.ScriptDisposable");
@@ -154,7 +154,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_GetMethodThrowsItsMessageForAMissingMethodEachTime()
+		public void GetMethodThrowsItsMessageForAMissingMethodEachTime()
 		{
 			ILTypeInstance script = ScriptDomain().Instantiate("Tests.ScriptDisposable");
 			AdaptHelper.AdaptMethod missing = new AdaptHelper.AdaptMethod { Name = "Add", ParamCount = 3 };
@@ -166,7 +166,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_MessageAdaptorCarriesAScriptMessageThroughProtobuf()
+		public void MessageAdaptorCarriesAScriptMessageThroughProtobuf()
 		{
 			AppDomain app = ScriptDomain();
 			IMessage message = (IMessage)new Adapt_IMessage().CreateCLRInstance(app, app.Instantiate("Tests.ScriptMessage"));

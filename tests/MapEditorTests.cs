@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J19: the map editor tool, MapJsonCreate, on the stand-in host: nav grid, safe zones and spawns
+	/// The map editor tool, MapJsonCreate, on the stand-in host: nav grid, safe zones and spawns
 	/// saved under the host's data path and loaded back, painting, fills, resize, auto-detect, texture
 	/// import, hole fixing and mesh/layer fills through the stand-in's raycasts and bounds.
 	/// </summary>

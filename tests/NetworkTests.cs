@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J14 and J15: sessions over TCP to the game server stand-in, the opcode table and the dispatcher,
+	/// Sessions over TCP to the game server stand-in, the opcode table and the dispatcher,
 	/// then the channel's framing against a raw peer.
 	/// </summary>
 	[Collection("Engine")]
@@ -60,7 +60,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_SentMessagesComeBackToTheHotfixCallbackAndToTheRegisteredHandler()
+		public void SentMessagesComeBackToTheHotfixCallbackAndToTheRegisteredHandler()
 		{
 			Session session = this.Connect();
 			List<string> hotfix = new List<string>();
@@ -83,7 +83,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_AnUnboundOpcodeSetsError100005AndRemovesTheSession()
+		public void AnUnboundOpcodeSetsError100005AndRemovesTheSession()
 		{
 			Session session = this.Connect();
 			session.Send(1500, new StringValue { Value = "x" });
@@ -92,7 +92,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_AStoppedServerRaisesErrorCallbackAndRemovesTheSession()
+		public void AStoppedServerRaisesErrorCallbackAndRemovesTheSession()
 		{
 			Session session = this.Connect();
 			List<int> errors = new List<int>();
@@ -123,7 +123,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_OpcodeTableKeepsTheFirstBindingAndLooksUpBothWays()
+		public void OpcodeTableKeepsTheFirstBindingAndLooksUpBothWays()
 		{
 			OpcodeTypeComponent table = OpcodeTypeComponent.Instance;
 			table.BindMessageRequest<StringValue>(3001);
@@ -139,7 +139,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_ASecondHandlerForAnOpcodeReplacesTheFirst()
+		public void ASecondHandlerForAnOpcodeReplacesTheFirst()
 		{
 			MessageDispatherComponent dispatcher = Game.Scene.GetComponent<MessageDispatherComponent>();
 			List<string> calls = new List<string>();

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J10-J12: bundles and prefabs through AssetBundleComponent and ResourcesComponent, the idle pool
+	/// Bundles and prefabs through AssetBundleComponent and ResourcesComponent, the idle pool
 	/// with its timers, and the effect services; then the retention rule, the stale-timer guard and the
 	/// material branches. Each test writes its bundles (zips, the stand-in's format) under its own
 	/// temp data root.
@@ -90,7 +90,7 @@ namespace Tests
 		private static ResourcesComponent Res => ResourcesComponent.Instance;
 
 		[Fact]
-		public void J10_LoadGameObject_SyncFromCache_AsyncMergedFromStreamingAssets_MissingAssetLogsNull()
+		public void LoadGameObject_SyncFromCache_AsyncMergedFromStreamingAssets_MissingAssetLogsNull()
 		{
 			GameObject fish = Res.LoadGameObject("Fish.prefab");
 			Assert.Equal("Fish", fish.name);
@@ -123,7 +123,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J10_Manifest_LoadsDependenciesFirst_SharedBundlesAtBoot()
+		public void Manifest_LoadsDependenciesFirst_SharedBundlesAtBoot()
 		{
 			WriteBundle(Path.Combine(Application.streamingAssetsPath, "StreamingAssets"), "AssetBundleManifest",
 				"fish.assetbundle: common.assetbundle\ncommon.assetbundle:\nshark.assetbundle:\n");
@@ -144,7 +144,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_SelfRecycle_ThenLoadReusesInstanceUnderNewGeneration()
+		public void SelfRecycle_ThenLoadReusesInstanceUnderNewGeneration()
 		{
 			GameObject fish = Res.LoadGameObject("Fish.prefab");
 			fish.AddComponent<ResourcesRecycle>();
@@ -162,7 +162,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_SelfRecycleTimerOfAnEarlierUseDoesNotCutTheNextUseShort()
+		public void SelfRecycleTimerOfAnEarlierUseDoesNotCutTheNextUseShort()
 		{
 			GameObject fish = Res.LoadGameObject("Fish.prefab");
 			fish.SetActive(false);
@@ -181,7 +181,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_IdleInstances_KeptWithinAdaptiveTarget_DestroyedAboveItOnExpiry()
+		public void IdleInstances_KeptWithinAdaptiveTarget_DestroyedAboveItOnExpiry()
 		{
 			GameObject[] fish = { Res.LoadGameObject("Fish.prefab"), Res.LoadGameObject("Fish.prefab"), Res.LoadGameObject("Fish.prefab") };
 			foreach (GameObject go in fish)
@@ -240,7 +240,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_MaterialRepair_LowSpecDecor_ForensicDump()
+		public void MaterialRepair_LowSpecDecor_ForensicDump()
 		{
 			GameObject fx = new GameObject("meteorstorm");
 			Material broken = new Material(Shader.Find("Hidden/InternalErrorShader")) { name = "broken" };
