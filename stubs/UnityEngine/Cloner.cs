@@ -59,7 +59,7 @@ namespace UnityEngine
 
             Transform t = (Transform)source.transform.MemberwiseCopy();
             t.Children = new List<Transform>();
-            t.DetachedParent();
+            t.ClearParent();
             go.SetTransform(t);
             map[source.transform] = t;
             if (parent != null) t.AttachTo(parent);

@@ -84,7 +84,7 @@ namespace UnityEngine
         }
 
         /// <summary>Clears the parent link a member-wise copy took over (stand-in internal).</summary>
-        internal void DetachedParent() => parentValue = null;
+        internal void ClearParent() => parentValue = null;
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
