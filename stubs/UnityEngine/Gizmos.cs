@@ -4,7 +4,7 @@ namespace UnityEngine
     /// <summary>Scene-view debug drawing (draws nothing here).</summary>
     public static class Gizmos
     {
-        public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public static Color color { get; set; } = Color.white;
 
         public static void DrawCube(Vector3 center, Vector3 size)
         {

@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) => values[name] = value;
 
-        public Color GetColor(string name) => Get(name) is Color c ? c : new Color(0f, 0f, 0f, 0f);
+        public Color GetColor(string name) => Get(name) is Color c ? c : Color.clear;
 
         public void SetTexture(string name, Texture value) => values[name] = new TextureSlot { Texture = value };
 

@@ -21,7 +21,7 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color[width * height];
-            for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color(1f, 1f, 1f, 1f);
+            for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
         }
 
         /// <summary>The shared 4x4 white texture.</summary>

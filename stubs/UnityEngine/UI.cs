@@ -31,7 +31,7 @@ namespace UnityEngine.UI
     /// <summary>Shows a sprite in a colour.</summary>
     public partial class Image : MonoBehaviour
     {
-        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>Shows a string.</summary>
