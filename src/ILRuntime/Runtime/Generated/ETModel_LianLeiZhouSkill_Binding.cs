@@ -33,10 +33,10 @@ namespace ILRuntime.Runtime.Generated
 
             StackObject* ptr = ILIntepreter.Minus(__esp, 1);
             // A float lives inline in the bits of its slot's Value.
-            float sprite2 = *(float*)&ptr->Value;
+            float obj2Z = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 2);
-            float sprite1 = *(float*)&ptr->Value;
+            float obj1Z = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 3);
             UnityEngine.GameObject obj2 = (UnityEngine.GameObject)typeof(UnityEngine.GameObject).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
@@ -50,7 +50,7 @@ namespace ILRuntime.Runtime.Generated
             ETModel.LianLeiZhouSkill instance = (ETModel.LianLeiZhouSkill)typeof(ETModel.LianLeiZhouSkill).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
             __intp.Free(ptr);
 
-            instance.SetPos(obj1, obj2, sprite1, sprite2);
+            instance.SetPos(obj1, obj2, obj1Z, obj2Z);
             return ret;
         }
     }

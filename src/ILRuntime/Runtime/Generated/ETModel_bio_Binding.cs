@@ -290,16 +290,16 @@ namespace ILRuntime.Runtime.Generated
             StackObject* ret = ILIntepreter.Minus(__esp, 8);
 
             StackObject* ptr = ILIntepreter.Minus(__esp, 1);
-            float bunchRang = *(float*)&ptr->Value;
+            float bunchRange = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 2);
             float bunchSpeed = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 3);
-            float respectivelyRange = *(float*)&ptr->Value;
+            float separationRange = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 4);
-            float respectivelySpeed = *(float*)&ptr->Value;
+            float separationSpeed = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 5);
             float followRange = *(float*)&ptr->Value;
@@ -308,13 +308,13 @@ namespace ILRuntime.Runtime.Generated
             float followSpeed = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 7);
-            float veiwAngle = *(float*)&ptr->Value;
+            float viewAngle = *(float*)&ptr->Value;
 
             ptr = ILIntepreter.Minus(__esp, 8);
             ETModel.bio instance = (ETModel.bio)typeof(ETModel.bio).CheckCLRTypes(StackObject.ToObject(ptr, domain, __mStack));
             __intp.Free(ptr);
 
-            instance.setFishBehaviorInfo(veiwAngle, followSpeed, followRange, respectivelySpeed, respectivelyRange, bunchSpeed, bunchRang);
+            instance.setFishBehaviorInfo(viewAngle, followSpeed, followRange, separationSpeed, separationRange, bunchSpeed, bunchRange);
             return ret;
         }
 
