@@ -114,14 +114,14 @@ public class Eff_zhaohuan_shehunzhou:MonoBehaviour
     public void LookAtLerp(Vector3 target)
     {
         var toTarget = target - Obj.transform.localPosition;
-        // Atan2(x, z) measures yaw from +Z; 57.29578 is 180/π, converting to degrees. A target
+        // Atan2(x, z) measures yaw from +Z in radians; SetOrientationLerp turns it to degrees. A target
         // straight along +X gives 90°.
         float yaw = Mathf.Atan2(toTarget.x, toTarget.z);
         SetOrientationLerp(yaw);
     }
     public void SetOrientationLerp(float orient)
     {
-        Obj.transform.DORotateQuaternion(Quaternion.Euler(0,orient*57.29578f,0), 0.1f);
+        Obj.transform.DORotateQuaternion(Quaternion.Euler(0,orient*Mathf.Rad2Deg,0), 0.1f);
     }
     
     public Vector3 RotateRound(Vector3 position, Vector3 axis,float angle)
