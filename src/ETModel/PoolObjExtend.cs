@@ -56,7 +56,7 @@ namespace ETModel
             // A destroyed object compares as null. An object taken out has InPool false and is
             // left alone. A retained name is re-armed for IdleTtlMs on each expiry for as long as
             // ShouldRetainIdlePooled holds.
-            Timer timer = TimerComponent.Instance.RegisterTimeCallback(delayMs, new Action(() =>
+            Timer timer = TimerComponent.Instance.RegisterTimeCallback(delayMs, () =>
             {
                 if (capturedObj == null)
                     return;
@@ -71,7 +71,7 @@ namespace ETModel
                     return;
                 }
                 UnLoad(capturedObj);
-            }));
+            });
             destroyTimerDic[instanceId] = timer.Id;
         }
 
